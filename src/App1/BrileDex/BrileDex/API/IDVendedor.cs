@@ -1,0 +1,7 @@
+namespace BrileDex.API
+{
+    class IDVendedor
+    {
+         public string VendedorID { get; set; }
+     }
+}

@@ -1,0 +1,8 @@
+namespace BrileDex.API
+{
+    class LoginRequest
+    {
+         public string Email { get; set; }
+         public string Senha { get; set; }
+     }
+}

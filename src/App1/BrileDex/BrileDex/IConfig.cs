@@ -1,0 +1,7 @@
+namespace BrileDex.Classes
+{
+    public interface IConfig
+    {
+        string DirectoryDB { get; }
+    }
+}

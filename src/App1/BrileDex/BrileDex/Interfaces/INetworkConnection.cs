@@ -1,0 +1,9 @@
+namespace ECommerceAPP.Interfaces
+{
+    public interface INetworkConnection
+    {
+        bool IsConnected { get; }
+
+        void CheckNetworkConnection();
+    }
+}
