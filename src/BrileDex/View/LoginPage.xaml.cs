@@ -76,6 +76,7 @@ namespace BrileDex.Page
                 {
                     data.Insert(bases);
                 }
+                global.EnderecoApi = bases.Endereco;
                 await DisplayAlert("Sucesso", "Configurado!", "Ok");
                 MostrarConfiguracao(false); //Oculta o campo Endereço
             }

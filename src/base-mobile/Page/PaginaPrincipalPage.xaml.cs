@@ -1,4 +1,5 @@
 using Rg.Plugins.Popup.Extensions;
+using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +9,6 @@ using BrileDex.SqLite;
 using Plugin.Connectivity;
 using SQLite;
 using BrileDex.Classes;
-using BrileDex.Page.Componentes;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
 using BrileDex.Services;
@@ -101,6 +101,9 @@ namespace BrileDex.Page
 		}
 		public async void AbriPesquisa(DateTime dtInicial, DateTime DtFinal, int Ent_Sai)
 		{
+			lstInadiplencia = dataAccess.connection.Query<Documentos>("Select * From Documentos Where PessoaID in (Select IDCliente From Clientes Where IDVendedor = ?)", global.VendedorID)
+				.Where(x => x.Vencimento.Date < DateTime.Now.Date && x.ValorEmAberto > 0).ToList();
+			await PopupNavigation.PushAsync(new PesquisaFinanceiroPopupPage(dtInicial, DtFinal, Ent_Sai, lstInadiplencia, null, "Documento"), true);
 		}
 
 		public async void AbrirPedido()

@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using static BrileDex.App;
 using Xamarin.Forms.Xaml;
 using SkiaSharp;
-using BrileDex.View.Rota;
 using BrileDex.ViewModel;
 
 namespace BrileDex

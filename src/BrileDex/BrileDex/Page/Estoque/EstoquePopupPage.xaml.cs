@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BrileDex.Dependencies;
 using BrileDex.SqLite;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;

@@ -7,9 +7,6 @@ using BrileDex.Model;
 using BrileDex.Services;
 using BrileDex.SqLite;
 using BrileDex.View.Graficos;
-using BrileDex.View.Gestor.Caixa;
-using BrileDex.View.Gestor.Estoque;
-using BrileDex.View.Gestor.LCDR;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -264,8 +261,9 @@ namespace BrileDex.Page
 
         private void Filtrar_Clicked(object sender, EventArgs e)
         {
-            Device.BeginInvokeOnMainThread(() =>
+            Device.BeginInvokeOnMainThread(async () =>
             {
+                await PopupNavigation.PushAsync(new PesquisaComercial(primeiroDiaMes, ultimoDiaMes, 2, lstPedidoNotas));
             });
         }
 

@@ -47,7 +47,7 @@ namespace BrileDex.Page
             var tapFatDia = new TapGestureRecognizer();
             tapFatDia.Tapped += (s, e) =>
             {
-                AbriPesquisaRecebimentosMes(diaCorrente, diaCorrente, 2);
+                AbriPesquisaRecebimentosDia(diaCorrente, diaCorrente, 2);
             };
             lblFatDia.GestureRecognizers.Add(tapFatDia);
 

@@ -1,0 +1,7 @@
+namespace BrileDex.ViewModel
+{
+    public class ViewModelLocator
+    {
+        public MainViewModel Main { get; } = new MainViewModel();
+    }
+}

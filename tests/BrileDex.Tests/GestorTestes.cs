@@ -1,0 +1,62 @@
+using Xunit;
+
+namespace BrileDex.Tests
+{
+    public class GestorTestes
+    {
+        [Fact] // J15: vendas, compras e saldo do dia, mês e ano do dia escolhido
+        public void ComercialDoDiaEscolhido()
+        {
+            using var aparelho = new Aparelho();
+            var comercial = Aparelho.Tela(aparelho.Gestor(), "click Confirmar");
+            Assert.Contains("DIA 15\nR$ 300,00  [tap lblFatDia]\nR$ 120,00  [tap lblCompDia]\nR$ 180,00\n", comercial);
+            Assert.Contains("MÊS JUNHO\nR$ 500,00  [tap lblFatMes]\nR$ 120,00  [tap lblCompMes]\nR$ 380,00\n", comercial);
+            Assert.Contains("ANO 2025\nR$ 1.500,00  [tap lblFatAno]\nR$ 120,00  [tap lblCompAno]\nR$ 1.380,00\n", comercial);
+        }
+
+        [Fact] // J15: os pedidos por trás de um valor, agrupados, e o Filtrar por condição
+        public void ComercialPedidosAgrupamentosEFiltrar()
+        {
+            using var aparelho = new Aparelho();
+            var saida = aparelho.Gestor("tap lblFatMes", "type pesquisarClientes lua", "click Condição", "click Vendedor", "back", "toolbar Filtrar", "type pesquisarClientes fornecedor");
+            var pedidos = Aparelho.Tela(saida, "tap lblFatMes");
+            Assert.Contains("2 rows\n  0: Nome : Padaria Lua", pedidos);
+            Assert.Contains("1: Nome : Mercado Sol", pedidos);
+            Assert.Contains("1 row\n  0: Nome : Padaria Lua", Aparelho.Tela(saida, "type pesquisarClientes lua"));
+            Assert.Contains("2 rows\n  0:  Nome : À vista | R$ 1.299,00\n  1:  Nome : 30 dias | R$ 200,00", Aparelho.Tela(saida, "click Condição"));
+            Assert.Contains("0:  Nome : Bruno Vendedor | R$ 1.299,00\n  1:  Nome : Ana Gestora | R$ 200,00", Aparelho.Tela(saida, "click Vendedor"));
+            Assert.Contains("2 rows\n  0:  Nome : À vista | R$ 1.419,00\n  1:  Nome : 30 dias | R$ 1.200,00", Aparelho.Tela(saida, "toolbar Filtrar"));
+            Assert.Contains("1 row\n  0:  Nome : À vista | R$ 120,00", Aparelho.Tela(saida, "type pesquisarClientes fornecedor"));
+        }
+
+        [Fact] // J15: gráficos de vendas e de estoque, detalhe do estoque
+        public void ComercialGraficosEEstoque()
+        {
+            using var aparelho = new Aparelho();
+            var saida = aparelho.Gestor("toolbar Vendas Mês", "click Vendedor", "back", "toolbar Estoque Detalhe", "click Entrada", "back",
+                "toolbar Estoque Gráfico", "toggle quantidadeSwitch", "click Entrada");
+            Assert.Contains("[chart GraficoA]\n  10: R$ 200,00\n  15: R$ 300,00", Aparelho.Tela(saida, "toolbar Vendas Mês"));
+            Assert.Contains("[chart GraficoA]\n  Ana Gestora: R$ 200,00\n  Bruno Vendedor: R$ 300,00", Aparelho.Tela(saida, "click Vendedor"));
+            Assert.Contains("2 rows\n  0: 15/06/2025 | Arroz 5kg", Aparelho.Tela(saida, "toolbar Estoque Detalhe"));
+            Assert.Contains("1 row\n  0: Data : 15/06/2025 | Arroz 5kg | UN | Qtd: 6", Aparelho.Tela(saida, "click Entrada", 0));
+            Assert.Contains("[chart GraficoBase]\n  Arroz 5kg: R$ 255,00\n  Feijão 1kg: R$ 45,00", Aparelho.Tela(saida, "toolbar Estoque Gráfico"));
+            Assert.Contains("[chart GraficoBase]\n  Arroz 5kg: 10\n  Feijão 1kg: 5", Aparelho.Tela(saida, "toggle quantidadeSwitch"));
+            Assert.Contains("[chart GraficoBase]\n  Arroz 5kg: 6\n", Aparelho.Tela(saida, "click Entrada"));
+        }
+
+        [Fact] // J16
+        public void FinanceiroRecebimentosPagamentosEInadiplencia()
+        {
+            using var aparelho = new Aparelho();
+            var saida = aparelho.Entrar("ana@teste", "123", "toolbar Atualizar", "menu", "click Financeiro", "toolbar Buscar", "date dataPicker 15/06/2025", "click Confirmar",
+                "tap lblFatDia", "back", "tap lblFatMes", "back", "tap lblInadiplenciaTotal", "type pesquisarClientes lua");
+            var financeiro = Aparelho.Tela(saida, "click Confirmar");
+            Assert.Contains("DIA 15\nR$ 49,50  [tap lblFatDia]\nR$ 30,00\nMÊS JUNHO\nR$ 69,50  [tap lblFatMes]\nR$ 50,00\n", financeiro);
+            Assert.Contains("R$ 270,50  [tap lblInadiplenciaTotal]", financeiro);
+            Assert.Contains("1 row\n  0: Pessoa : Mercado Sol | Data : 15/06/2025 | Valor : R$ 49,50", Aparelho.Tela(saida, "tap lblFatDia"));
+            Assert.Contains("2 rows", Aparelho.Tela(saida, "tap lblFatMes"));
+            Assert.Contains("3 rows", Aparelho.Tela(saida, "tap lblInadiplenciaTotal"));
+            Assert.Contains("1 row\n  0: Pessoa : Padaria Lua | Título : NF-3", Aparelho.Tela(saida, "type pesquisarClientes lua"));
+        }
+    }
+}
