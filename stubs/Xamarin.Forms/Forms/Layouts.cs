@@ -80,23 +80,8 @@ namespace Xamarin.Forms
         public Color OutlineColor { get; set; } = Color.Default;
     }
 
-    [ContentProperty("Content")]
-    public class ScrollView : Layout
+    public class ScrollView : ContentView
     {
-        View content;
-
-        public View Content
-        {
-            get { return content; }
-            set
-            {
-                Adopt(content, value);
-                content = value;
-            }
-        }
-
         public ScrollOrientation Orientation { get; set; }
-
-        internal override IEnumerable<Element> LogicalChildren => content == null ? Enumerable.Empty<Element>() : new Element[] { content };
     }
 }
