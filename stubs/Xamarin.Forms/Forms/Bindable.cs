@@ -81,8 +81,6 @@ namespace Xamarin.Forms
 
         public void SetBinding(BindableProperty targetProperty, BindingBase binding)
         {
-            if (targetProperty == null) throw new ArgumentNullException(nameof(targetProperty));
-            if (binding == null) throw new ArgumentNullException(nameof(binding));
             if (bindings.TryGetValue(targetProperty, out var old))
                 old.Detach();
             var expression = new BindingExpression(this, targetProperty, (Binding)binding);

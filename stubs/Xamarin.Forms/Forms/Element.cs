@@ -83,7 +83,6 @@ namespace Xamarin.Forms
 
         protected override void InsertItem(int index, T item)
         {
-            if (item == null) throw new ArgumentNullException(nameof(item));
             if (item.Parent is Layout<View> old && old != owner && item is View view)
                 old.Children.Remove(view);
             base.InsertItem(index, item);

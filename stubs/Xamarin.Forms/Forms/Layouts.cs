@@ -33,23 +33,13 @@ namespace Xamarin.Forms
         public GridLength Width { get; set; } = GridLength.Star;
     }
 
-    public class RowDefinition
-    {
-        public GridLength Height { get; set; } = GridLength.Star;
-    }
-
     public sealed class ColumnDefinitionCollection : List<ColumnDefinition>
-    {
-    }
-
-    public sealed class RowDefinitionCollection : List<RowDefinition>
     {
     }
 
     public class Grid : Layout<View>
     {
         public ColumnDefinitionCollection ColumnDefinitions { get; set; } = new ColumnDefinitionCollection();
-        public RowDefinitionCollection RowDefinitions { get; set; } = new RowDefinitionCollection();
     }
 
     public class RelativeLayout : Layout<View>

@@ -245,7 +245,6 @@ namespace Xamarin.Forms
 
         public Color BarBackgroundColor { get; set; } = Color.Default;
         public Page CurrentPage => stack.Count > 0 ? stack[stack.Count - 1] : null;
-        public Page RootPage => stack.Count > 0 ? stack[0] : null;
 
         internal IReadOnlyList<Page> Stack => stack.ToList();
 
@@ -253,7 +252,6 @@ namespace Xamarin.Forms
 
         public Task PushAsync(Page page)
         {
-            if (page == null) throw new ArgumentNullException(nameof(page));
             if (stack.Contains(page)) throw new InvalidOperationException("Page must not already be on the navigation stack.");
             var covered = CurrentPage;
             stack.Add(page);

@@ -71,7 +71,6 @@ namespace Xamarin.Forms
         // Runs the action on the UI thread, after the work already waiting there.
         public static void BeginInvokeOnMainThread(Action action)
         {
-            if (action == null) throw new ArgumentNullException(nameof(action));
             var ui = Platform.Console.ConsolePlatform.UiContext ?? SynchronizationContext.Current;
             if (ui != null)
                 ui.Post(_ => action(), null);

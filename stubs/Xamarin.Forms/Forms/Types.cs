@@ -6,11 +6,11 @@ using System.Linq;
 namespace Xamarin.Forms
 {
     public enum StackOrientation { Vertical, Horizontal }
-    public enum ScrollOrientation { Vertical, Horizontal, Both }
-    [Flags] public enum FontAttributes { None = 0, Bold = 1, Italic = 2 }
+    public enum ScrollOrientation { Vertical, Horizontal }
+    [Flags] public enum FontAttributes { None = 0, Bold = 1 }
     public enum TextAlignment { Start, Center, End }
-    public enum Keyboard { Default, Chat, Email, Numeric, Plain, Telephone, Text, Url }
-    public enum Aspect { AspectFit, AspectFill, Fill }
+    public enum Keyboard { Default, Numeric, Text }
+    public enum Aspect { AspectFit, Fill }
     public enum ListViewSelectionMode { None, Single }
     public enum ToolbarItemOrder { Default, Primary, Secondary }
     public enum LayoutAlignment { Start, Center, End, Fill }
@@ -39,7 +39,6 @@ namespace Xamarin.Forms
         public double G { get; }
         public double B { get; }
         public double A { get; }
-        public bool IsDefault => isDefault;
 
         public static readonly Color Default = new Color(true);
         public static readonly Color Transparent = FromRgba(255, 255, 255, 0);

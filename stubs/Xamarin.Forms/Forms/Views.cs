@@ -258,13 +258,12 @@ namespace Xamarin.Forms
 
         public DataTemplate(Type type)
         {
-            if (type == null) throw new ArgumentNullException(nameof(type));
             loadTemplate = () => Create(type);
         }
 
         public DataTemplate(Func<object> loadTemplate)
         {
-            this.loadTemplate = loadTemplate ?? throw new ArgumentNullException(nameof(loadTemplate));
+            this.loadTemplate = loadTemplate;
         }
 
         public object CreateContent()

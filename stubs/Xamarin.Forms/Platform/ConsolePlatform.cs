@@ -69,9 +69,6 @@ namespace Xamarin.Forms.Platform.Console
 
         public static void Run(Func<Application> criarApp, TextReader entrada, TextWriter saida)
         {
-            if (criarApp == null) throw new ArgumentNullException(nameof(criarApp));
-            if (entrada == null) throw new ArgumentNullException(nameof(entrada));
-            if (saida == null) throw new ArgumentNullException(nameof(saida));
 
             var previous = SynchronizationContext.Current;
             context = new UiSynchronizationContext(Thread.CurrentThread);

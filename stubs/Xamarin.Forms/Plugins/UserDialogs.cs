@@ -7,9 +7,9 @@ using Xamarin.Forms.Platform.Console;
 
 namespace Acr.UserDialogs
 {
-    public enum MaskType { Black, Gradient, Clear, None }
+    public enum MaskType { Gradient, Clear }
 
-    public enum InputType { Default, Email, Name, Number, DecimalNumber, Password, NumericPassword, Phone, Url }
+    public enum InputType { Default, Name }
 
     public class PromptResult
     {

@@ -12,17 +12,14 @@ using System.Xml.Linq;
 
 namespace Xamarin.Forms.Xaml
 {
-    public enum XamlCompilationOptions { Skip = 1, Compile = 2 }
+    public enum XamlCompilationOptions { Compile = 2 }
 
     [AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Module | AttributeTargets.Class, Inherited = false)]
     public sealed class XamlCompilationAttribute : Attribute
     {
         public XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions)
         {
-            XamlCompilationOptions = xamlCompilationOptions;
         }
-
-        public XamlCompilationOptions XamlCompilationOptions { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
@@ -30,10 +27,7 @@ namespace Xamarin.Forms.Xaml
     {
         public XamlFilePathAttribute(string filePath = "")
         {
-            FilePath = filePath;
         }
-
-        public string FilePath { get; }
     }
 
     public class XamlParseException : Exception
@@ -52,7 +46,6 @@ namespace Xamarin.Forms.Xaml
         // Reads the XAML of view's class and applies it to view (the generated InitializeComponent calls this).
         public static TXaml LoadFromXaml<TXaml>(this TXaml view, string xaml)
         {
-            if (view == null) throw new ArgumentNullException(nameof(view));
             new XamlLoader(view).Load(xaml);
             return view;
         }
