@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Threading.Tasks;
 using BrileDex.Classes;
 using SQLite;
@@ -35,7 +34,7 @@ namespace BrileDex.SqLite
 
         public Task<Response> Logar(string email, string senha)
         {
-            var vendedor = connection.Table<LoginVendedor>().ToList().FirstOrDefault(x => x.Nome == email && x.Senha == senha);
+            var vendedor = connection.Table<LoginVendedor>().FirstOrDefault(x => x.Nome == email && x.Senha == senha);
             if (vendedor == null)
                 return Task.FromResult(new Response { IsSuccess = false, Message = "Usuario ou Senha incorretos" });
 

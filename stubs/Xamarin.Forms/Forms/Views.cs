@@ -89,11 +89,12 @@ namespace Xamarin.Forms
         public string NewTextValue { get; }
     }
 
-    public class Entry : View
+    // What Entry and SearchBar share: the text the user types, which raises TextChanged.
+    public class InputView : View
     {
         public static readonly BindableProperty TextProperty = BindableProperty.Create(
-            nameof(Text), typeof(string), typeof(Entry), null, BindingMode.TwoWay,
-            (bindable, oldValue, newValue) => ((Entry)bindable).TextChanged?.Invoke(bindable,
+            nameof(Text), typeof(string), typeof(InputView), null, BindingMode.TwoWay,
+            (bindable, oldValue, newValue) => ((InputView)bindable).TextChanged?.Invoke(bindable,
                 new TextChangedEventArgs((string)oldValue, (string)newValue)));
 
         public string Text
@@ -103,33 +104,22 @@ namespace Xamarin.Forms
         }
 
         public string Placeholder { get; set; }
-        public Color PlaceholderColor { get; set; } = Color.Default;
-        public Color TextColor { get; set; } = Color.Default;
         public double FontSize { get; set; }
-        public FontAttributes FontAttributes { get; set; }
-        public Keyboard Keyboard { get; set; }
-        public bool IsPassword { get; set; }
 
         public event EventHandler<TextChangedEventArgs> TextChanged;
     }
 
-    public class SearchBar : View
+    public class Entry : InputView
     {
-        public static readonly BindableProperty TextProperty = BindableProperty.Create(
-            nameof(Text), typeof(string), typeof(SearchBar), null, BindingMode.TwoWay,
-            (bindable, oldValue, newValue) => ((SearchBar)bindable).TextChanged?.Invoke(bindable,
-                new TextChangedEventArgs((string)oldValue, (string)newValue)));
+        public Color PlaceholderColor { get; set; } = Color.Default;
+        public Color TextColor { get; set; } = Color.Default;
+        public FontAttributes FontAttributes { get; set; }
+        public Keyboard Keyboard { get; set; }
+        public bool IsPassword { get; set; }
+    }
 
-        public string Text
-        {
-            get { return (string)GetValue(TextProperty); }
-            set { SetValue(TextProperty, value); }
-        }
-
-        public string Placeholder { get; set; }
-        public double FontSize { get; set; }
-
-        public event EventHandler<TextChangedEventArgs> TextChanged;
+    public class SearchBar : InputView
+    {
     }
 
     public class Button : View

@@ -432,13 +432,10 @@ namespace Xamarin.Forms.Platform.Console
             var text = space < 0 ? "" : rest.Substring(space + 1);
             if (name.Length == 0)
                 return Refuse("usage: type NAME TEXT");
-            var field = Find<View>(name, "entry or search bar", v => (v is Entry || v is SearchBar) && v.StyleId == name);
+            var field = Find<InputView>(name, "entry or search bar");
             if (field == null)
                 return false;
-            if (field is Entry entry)
-                entry.Text = text;
-            else
-                ((SearchBar)field).Text = text;
+            field.Text = text;
             return true;
         }
 
