@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using BrileDex.Classes;
 using BrileDex.Services;
 using BrileDex.SqLite;
@@ -80,8 +79,8 @@ namespace BrileDex.Tests
             return new DataAccess();
         }
 
-        // O que o usuário digita; a linha ForaDoAr derruba o ERP nesse ponto
-        public const string ForaDoAr = "(o ERP sai do ar)";
+        // O que o usuário digita; a partir da linha ErpRecusa o ERP recusa cada pedido (o arquivo de dados deixa de ser um objeto)
+        public const string ErpRecusa = "(o ERP passa a recusar)";
 
         sealed class Entrada : StringReader
         {
@@ -95,9 +94,9 @@ namespace BrileDex.Tests
             public override string ReadLine()
             {
                 var linha = base.ReadLine();
-                if (linha != ForaDoAr)
+                if (linha != ErpRecusa)
                     return linha;
-                Task.Run(() => aparelho.erp.StopAsync()).GetAwaiter().GetResult();
+                File.WriteAllText(aparelho.Dados, "[]");
                 return base.ReadLine();
             }
         }

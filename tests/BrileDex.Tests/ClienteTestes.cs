@@ -26,10 +26,12 @@ namespace BrileDex.Tests
         public void DocumentosDoClienteLigarENovoPedido()
         {
             using var aparelho = new Aparelho();
-            var saida = aparelho.Vendedor("menu", "click Clientes", "type searchcustomer mercado", "select clienteListView 0", "toolbar Ligar", "toolbar Pedidos", "back",
+            var saida = aparelho.Vendedor("menu", "click Clientes", "type searchcustomer mercado", "select clienteListView 0", "type searchcustomer nf-2", "type searchcustomer NF-1", "toolbar Ligar", "toolbar Pedidos", "back",
                 "click Selecionar Pedidos", "type searchcustomer 500", "select pedidoListView 0", "type searchcustomer feij", "back", "back", "toolbar Voltar");
             var documentos = Aparelho.Tela(saida, "select clienteListView 0");
             Assert.Contains("1 row\n  0: Pessoa : Mercado Sol | Título : NF-1", documentos);
+            Assert.Contains("0 rows", Aparelho.Tela(saida, "type searchcustomer nf-2"));
+            Assert.Contains("1 row\n  0: Pessoa : Mercado Sol | Título : NF-1", Aparelho.Tela(saida, "type searchcustomer NF-1"));
             Assert.Contains("[phone] dialling 1930000001", saida);
             Assert.Contains("[entry txtClienteNome] \"Mercado Sol\"", Aparelho.Tela(saida, "toolbar Pedidos"));
             Assert.Contains("2 rows", Aparelho.Tela(saida, "click Selecionar Pedidos"));

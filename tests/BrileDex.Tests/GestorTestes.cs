@@ -18,13 +18,16 @@ namespace BrileDex.Tests
         public void ComercialPedidosAgrupamentosEFiltrar()
         {
             using var aparelho = new Aparelho();
-            var saida = aparelho.Gestor("tap lblFatMes", "type pesquisarClientes lua", "click Condição", "click Vendedor", "back", "toolbar Filtrar", "type pesquisarClientes fornecedor");
+            var saida = aparelho.Gestor("tap lblFatMes", "type pesquisarClientes lua", "click Condição", "click Vendedor", "click Tipo", "back",
+                "tap lblCompDia", "back", "toolbar Filtrar", "type pesquisarClientes fornecedor");
             var pedidos = Aparelho.Tela(saida, "tap lblFatMes");
             Assert.Contains("2 rows\n  0: Nome : Padaria Lua", pedidos);
             Assert.Contains("1: Nome : Mercado Sol", pedidos);
             Assert.Contains("1 row\n  0: Nome : Padaria Lua", Aparelho.Tela(saida, "type pesquisarClientes lua"));
             Assert.Contains("2 rows\n  0:  Nome : À vista | R$ 1.299,00\n  1:  Nome : 30 dias | R$ 200,00", Aparelho.Tela(saida, "click Condição"));
             Assert.Contains("0:  Nome : Bruno Vendedor | R$ 1.299,00\n  1:  Nome : Ana Gestora | R$ 200,00", Aparelho.Tela(saida, "click Vendedor"));
+            Assert.Contains("1 row\n  0:  Nome : Venda | R$ 1.499,00", Aparelho.Tela(saida, "click Tipo"));
+            Assert.Contains("1 row\n  0: Nome : Fornecedor X", Aparelho.Tela(saida, "tap lblCompDia"));
             Assert.Contains("2 rows\n  0:  Nome : À vista | R$ 1.419,00\n  1:  Nome : 30 dias | R$ 1.200,00", Aparelho.Tela(saida, "toolbar Filtrar"));
             Assert.Contains("1 row\n  0:  Nome : À vista | R$ 120,00", Aparelho.Tela(saida, "type pesquisarClientes fornecedor"));
         }
@@ -33,11 +36,18 @@ namespace BrileDex.Tests
         public void ComercialGraficosEEstoque()
         {
             using var aparelho = new Aparelho();
-            var saida = aparelho.Gestor("toolbar Vendas Mês", "click Vendedor", "back", "toolbar Estoque Detalhe", "click Entrada", "back",
+            var saida = aparelho.Gestor("toolbar Vendas Mês", "click Vendedor", "click Tipo", "click Condição", "date startDatePicker 12/06/2025", "back",
+                "toolbar Compras Mês", "back", "toolbar Estoque Detalhe", "click Entrada", "click Saída", "type pesquisarClientes feij", "back",
                 "toolbar Estoque Gráfico", "toggle quantidadeSwitch", "click Entrada");
             Assert.Contains("[chart GraficoA]\n  10: R$ 200,00\n  15: R$ 300,00", Aparelho.Tela(saida, "toolbar Vendas Mês"));
             Assert.Contains("[chart GraficoA]\n  Ana Gestora: R$ 200,00\n  Bruno Vendedor: R$ 300,00", Aparelho.Tela(saida, "click Vendedor"));
+            Assert.Contains("[chart GraficoA]\n  Venda: R$ 500,00\n", Aparelho.Tela(saida, "click Tipo"));
+            Assert.Contains("[chart GraficoA]\n  30 dias: R$ 200,00\n  À vista: R$ 300,00", Aparelho.Tela(saida, "click Condição"));
+            Assert.Contains("[chart GraficoA]\n  15: R$ 300,00\n", Aparelho.Tela(saida, "date startDatePicker 12/06/2025"));
+            Assert.Contains("[chart GraficoA]\n  15: R$ 120,00\n", Aparelho.Tela(saida, "toolbar Compras Mês"));
             Assert.Contains("2 rows\n  0: 15/06/2025 | Arroz 5kg", Aparelho.Tela(saida, "toolbar Estoque Detalhe"));
+            Assert.Contains("Sáidas do periodo de 01/06/2025 até 30/06/2025", Aparelho.Tela(saida, "click Saída"));
+            Assert.Contains("1 row\n  0: 15/06/2025 | Feijão 1kg | KG | Qtd: 5", Aparelho.Tela(saida, "type pesquisarClientes feij"));
             Assert.Contains("1 row\n  0: Data : 15/06/2025 | Arroz 5kg | UN | Qtd: 6", Aparelho.Tela(saida, "click Entrada", 0));
             Assert.Contains("[chart GraficoBase]\n  Arroz 5kg: R$ 255,00\n  Feijão 1kg: R$ 45,00", Aparelho.Tela(saida, "toolbar Estoque Gráfico"));
             Assert.Contains("[chart GraficoBase]\n  Arroz 5kg: 10\n  Feijão 1kg: 5", Aparelho.Tela(saida, "toggle quantidadeSwitch"));
@@ -48,7 +58,7 @@ namespace BrileDex.Tests
         public void FinanceiroRecebimentosPagamentosEInadiplencia()
         {
             using var aparelho = new Aparelho();
-            var saida = aparelho.Entrar("ana@teste", "123", "toolbar Atualizar", "menu", "click Financeiro", "toolbar Buscar", "date dataPicker 15/06/2025", "click Confirmar",
+            var saida = aparelho.Entrar("ana@teste", "123", "menu", "click Financeiro", "toolbar Atualizar", "toolbar Buscar", "date dataPicker 15/06/2025", "click Confirmar",
                 "tap lblFatDia", "back", "tap lblFatMes", "back", "tap lblInadiplenciaTotal", "type pesquisarClientes lua");
             var financeiro = Aparelho.Tela(saida, "click Confirmar");
             Assert.Contains("DIA 15\nR$ 49,50  [tap lblFatDia]\nR$ 30,00\nMÊS JUNHO\nR$ 69,50  [tap lblFatMes]\nR$ 50,00\n", financeiro);

@@ -76,12 +76,12 @@ namespace BrileDex.Tests
             Assert.Equal(0, aparelho.Banco().connection.Table<PedidoMobile>().Count(x => !x.Confirmado));
         }
 
-        [Fact] // J7: sem o SIM nada é enviado; sem o ERP nada é marcado como enviado
+        [Fact] // J7: sem o SIM nada é enviado; recusado pelo ERP, nada é marcado como enviado
         public void EnvioRecusadoNaoMarcaPedidos()
         {
             using var aparelho = new Aparelho();
             Pedido(aparelho, 2, "Mercado Sol", 10m);
-            var saida = aparelho.Vendedor("toolbar Enviar", "nao", Aparelho.ForaDoAr, "toolbar Enviar", "SIM", "Sim");
+            var saida = aparelho.Vendedor("toolbar Enviar", "nao", Aparelho.ErpRecusa, "toolbar Enviar", "SIM", "Sim");
             Assert.DoesNotContain("[confirm]", Aparelho.Tela(saida, "nao"));
             Assert.Contains("[alert] Erro:", Aparelho.Tela(saida, "Sim"));
             Assert.DoesNotContain("Sucesso: Pedidos", saida);
