@@ -318,14 +318,8 @@ namespace Xamarin.Forms
             get { return master; }
             set
             {
-                var old = master;
-                Adopt(old, value);
+                Adopt(master, value);
                 master = value;
-                if (HasAppeared && old != value)
-                {
-                    old?.SendDisappearing();
-                    value?.SendAppearing();
-                }
             }
         }
 
@@ -334,14 +328,8 @@ namespace Xamarin.Forms
             get { return detail; }
             set
             {
-                var old = detail;
-                Adopt(old, value);
+                Adopt(detail, value);
                 detail = value;
-                if (HasAppeared && old != value)
-                {
-                    old?.SendDisappearing();
-                    value?.SendAppearing();
-                }
             }
         }
 

@@ -416,18 +416,6 @@ namespace Xamarin.Forms.Xaml
                 value = d;
                 return true;
             }
-            if (t == typeof(float))
-            {
-                if (!float.TryParse(trimmed, NumberStyles.Float, invariant, out var f)) return false;
-                value = f;
-                return true;
-            }
-            if (t == typeof(DateTime))
-            {
-                if (!DateTime.TryParse(trimmed, invariant, DateTimeStyles.None, out var date)) return false;
-                value = date;
-                return true;
-            }
             if (t == typeof(Color))
             {
                 if (!Color.TryParse(trimmed, out var color)) return false;
