@@ -41,8 +41,9 @@ namespace BrileDex.Tests
                 },
                 Movimentos = new[]
                 {
-                    new { DocumentoID = 1, Pessoa = "Mercado Sol", Data = Dia, Valor = 49.5m, Operacao = "BxTotal", Detalhe = "BxParcial" },
-                    new { DocumentoID = 3, Pessoa = "Padaria Lua", Data = Dia.AddDays(-5), Valor = 20m, Operacao = "BxTotal", Detalhe = "" },
+                    new { DocumentoID = 1, Pessoa = "Mercado Sol", Data = Dia, Valor = 49.5m, Operacao = "BxTotal", Detalhe = "" },
+                    new { DocumentoID = 3, Pessoa = "Padaria Lua", Data = Dia.AddDays(5), Valor = 20m, Operacao = "", Detalhe = "BxParcial" },
+                    new { DocumentoID = 4, Pessoa = "Loja Estrela", Data = Dia.AddMonths(-7), Valor = 15m, Operacao = "", Detalhe = "BxParcial" },
                     new { DocumentoID = 99, Pessoa = "Fornecedor X", Data = Dia, Valor = 30m, Operacao = "", Detalhe = "" }
                 },
                 PedidoERP = new[]

@@ -18,7 +18,7 @@ namespace BrileDex.Tests
         public void ComercialPedidosAgrupamentosEFiltrar()
         {
             using var aparelho = new Aparelho();
-            var saida = aparelho.Gestor("tap lblFatMes", "type pesquisarClientes lua", "click Condição", "click Vendedor", "click Tipo", "back",
+            var saida = aparelho.Gestor("tap lblFatMes", "type pesquisarClientes lua", "click Condição", "click Vendedor", "click Tipo", "click atualizar", "back",
                 "tap lblCompDia", "back", "toolbar Filtrar", "type pesquisarClientes fornecedor");
             var pedidos = Aparelho.Tela(saida, "tap lblFatMes");
             Assert.Contains("2 rows\n  0: Nome : Padaria Lua", pedidos);
@@ -27,6 +27,7 @@ namespace BrileDex.Tests
             Assert.Contains("2 rows\n  0:  Nome : À vista | R$ 1.299,00\n  1:  Nome : 30 dias | R$ 200,00", Aparelho.Tela(saida, "click Condição"));
             Assert.Contains("0:  Nome : Bruno Vendedor | R$ 1.299,00\n  1:  Nome : Ana Gestora | R$ 200,00", Aparelho.Tela(saida, "click Vendedor"));
             Assert.Contains("1 row\n  0:  Nome : Venda | R$ 1.499,00", Aparelho.Tela(saida, "click Tipo"));
+            Assert.Contains("2 rows\n  0: Nome : Padaria Lua", Aparelho.Tela(saida, "click atualizar"));
             Assert.Contains("1 row\n  0: Nome : Fornecedor X", Aparelho.Tela(saida, "tap lblCompDia"));
             Assert.Contains("2 rows\n  0:  Nome : À vista | R$ 1.419,00\n  1:  Nome : 30 dias | R$ 1.200,00", Aparelho.Tela(saida, "toolbar Filtrar"));
             Assert.Contains("1 row\n  0:  Nome : À vista | R$ 120,00", Aparelho.Tela(saida, "type pesquisarClientes fornecedor"));
@@ -59,12 +60,13 @@ namespace BrileDex.Tests
         {
             using var aparelho = new Aparelho();
             var saida = aparelho.Entrar("ana@teste", "123", "menu", "click Financeiro", "toolbar Atualizar", "toolbar Buscar", "date dataPicker 15/06/2025", "click Confirmar",
-                "tap lblFatDia", "back", "tap lblFatMes", "back", "tap lblInadiplenciaTotal", "type pesquisarClientes lua");
+                "tap lblFatDia", "back", "tap lblFatMes", "back", "tap lblFatAno", "back", "tap lblInadiplenciaTotal", "type pesquisarClientes lua");
             var financeiro = Aparelho.Tela(saida, "click Confirmar");
-            Assert.Contains("DIA 15\nR$ 49,50  [tap lblFatDia]\nR$ 30,00\nMÊS JUNHO\nR$ 69,50  [tap lblFatMes]\nR$ 50,00\n", financeiro);
+            Assert.Contains("DIA 15\nR$ 49,50  [tap lblFatDia]\nR$ 30,00\nMÊS JUNHO\nR$ 69,50  [tap lblFatMes]\nR$ 30,00\nANO 2025\nR$ 69,50  [tap lblFatAno]\nR$ 30,00\n", financeiro);
             Assert.Contains("R$ 270,50  [tap lblInadiplenciaTotal]", financeiro);
             Assert.Contains("1 row\n  0: Pessoa : Mercado Sol | Data : 15/06/2025 | Valor : R$ 49,50", Aparelho.Tela(saida, "tap lblFatDia"));
             Assert.Contains("2 rows", Aparelho.Tela(saida, "tap lblFatMes"));
+            Assert.Contains("2 rows", Aparelho.Tela(saida, "tap lblFatAno"));
             Assert.Contains("3 rows", Aparelho.Tela(saida, "tap lblInadiplenciaTotal"));
             Assert.Contains("1 row\n  0: Pessoa : Padaria Lua | Título : NF-3", Aparelho.Tela(saida, "type pesquisarClientes lua"));
         }

@@ -39,7 +39,7 @@ namespace BrileDex.Tests
             var saida = aparelho.Vendedor("toolbar Baixar");
             Assert.Contains("Total Clientes\n3\n", Aparelho.Tela(saida, "toolbar Baixar"));
             var banco = aparelho.Banco().connection;
-            Assert.Equal(new[] { 3, 2, 2, 5, 3, 5, 3 }, new[] { banco.Table<Clientes>().Count(), banco.Table<Produtos>().Count(), banco.Table<Condicoes>().Count(),
+            Assert.Equal(new[] { 3, 2, 2, 5, 4, 5, 3 }, new[] { banco.Table<Clientes>().Count(), banco.Table<Produtos>().Count(), banco.Table<Condicoes>().Count(),
                 banco.Table<Documentos>().Count(), banco.Table<Movimentos>().Count(), banco.Table<PedidoERP>().Count(), banco.Table<PedidoItemERP>().Count() });
         }
 

@@ -446,7 +446,7 @@ namespace Xamarin.Forms.Platform.Console
             var buttons = Elements().Where(e => e.Element is Button).ToList();
             var match = buttons.Where(e => ((Button)e.Element).Text == label).ToList();
             if (match.Count == 0) match = buttons.Where(e => e.Element.StyleId == label).ToList();
-            if (match.Count == 0) match = buttons.Where(e => ((Button)e.Element).Image == label).ToList();
+            if (match.Count == 0) match = buttons.Where(e => ButtonLabel((Button)e.Element) == label).ToList();
             if (match.Count == 0)
                 return Refuse($"no button \"{label}\" on this screen");
             var usable = match.FirstOrDefault(e => e.Enabled);

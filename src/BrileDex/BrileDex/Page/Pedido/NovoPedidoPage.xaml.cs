@@ -190,6 +190,7 @@ namespace BrileDex.Page
             txtCondicaoNome.Text = String.Empty;
             txtClienteID.Text = String.Empty;
             txtClienteNome.Text = String.Empty;
+            txtTotal.Text = "0";
 
         }
 
@@ -418,7 +419,7 @@ namespace BrileDex.Page
                     if (produto.Count > 0)
                     {
                         decimal SubTotal = calcular(decimal.Parse(txtQuantidade.Text), decimal.Parse(txtPreco.Text.Replace("R$", "")));
-                        int Seq = lstPedidoItemMobile.Count() + 1;
+                        int Seq = lstPedidoItemMobile.Select(x => x.IDSequencia).DefaultIfEmpty().Max() + 1;
 
                         PedidoItemMobile itens = new PedidoItemMobile
                         {

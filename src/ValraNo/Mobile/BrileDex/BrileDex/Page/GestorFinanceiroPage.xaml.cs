@@ -83,14 +83,14 @@ namespace BrileDex.Page
         {
 
 
-            var recebimentos = lstCobMovimentoRecebimentos.Where(x => x.Data >= diaCorrente.Date && x.Operacao == "BxTotal" || x.Detalhe == "BxParcial").ToList();
+            var recebimentos = lstCobMovimentoRecebimentos.Where(x => x.Data == diaCorrente.Date && (x.Operacao == "BxTotal" || x.Detalhe == "BxParcial")).ToList();
             await PopupNavigation.PushAsync(new PesquisaFinanceiroPopupPage(dtInicial, DtFinal, Ent_Sai, null, recebimentos, "Movimento"), true);
         }
         public async void AbriPesquisaRecebimentosMes(DateTime dtInicial, DateTime DtFinal, int Ent_Sai)
         {
 
 
-            var recebimentos = lstCobMovimentoRecebimentos.Where(x => x.Data >= primeiroDiaMes.Date && x.Data <= ultimoDiaMes.Date && x.Operacao == "BxTotal" || x.Detalhe == "BxParcial").ToList();
+            var recebimentos = lstCobMovimentoRecebimentos.Where(x => x.Data >= primeiroDiaMes.Date && x.Data <= ultimoDiaMes.Date && (x.Operacao == "BxTotal" || x.Detalhe == "BxParcial")).ToList();
             await PopupNavigation.PushAsync(new PesquisaFinanceiroPopupPage(dtInicial, DtFinal, Ent_Sai, null, recebimentos, "Movimento"), true);
         }
 
@@ -98,7 +98,7 @@ namespace BrileDex.Page
         {
 
 
-            var recebimentos = lstCobMovimentoRecebimentos.Where(x => x.Data >= primeiroDiaAno.Date && x.Data <= ultimoDiaAno.Date && x.Operacao == "BxTotal" || x.Detalhe == "BxParcial").ToList();
+            var recebimentos = lstCobMovimentoRecebimentos.Where(x => x.Data >= primeiroDiaAno.Date && x.Data <= ultimoDiaAno.Date && (x.Operacao == "BxTotal" || x.Detalhe == "BxParcial")).ToList();
             await PopupNavigation.PushAsync(new PesquisaFinanceiroPopupPage(dtInicial, DtFinal, Ent_Sai, null, recebimentos, "Movimento"), true);
         }
 
@@ -170,23 +170,23 @@ namespace BrileDex.Page
                     //---------- Valores Dia----------------------------
                     if (lstCobMovimentoRecebimentos.Count > 0)
                     {
-                        fatDia = lstCobMovimentoRecebimentos.Where(x => x.Data == diaCorrente.Date && x.Operacao == "BxTotal" && x.Detalhe == "BxParcial").ToList().Sum(x => x.Valor);
+                        fatDia = lstCobMovimentoRecebimentos.Where(x => x.Data == diaCorrente.Date && (x.Operacao == "BxTotal" || x.Detalhe == "BxParcial")).ToList().Sum(x => x.Valor);
 
                         lblFatDia.Text = fatDia.ToString("C");
                         fatDia = lstCobMovimentoRecebimentos.Where(x => x.Data == diaCorrente.Date && x.Operacao == "" && x.Detalhe == "").ToList().Sum(x => x.Valor);
 
                         lblSaidaDia.Text = fatDia.ToString("C");
                         ////////////////Mês
-                        fatmes = lstCobMovimentoRecebimentos.Where(x => x.Data >= primeiroDiaMes.Date && x.Data <= ultimoDiaMes.Date && x.Operacao == "BxTotal" || x.Detalhe == "BxParcial").ToList().Sum(x => x.Valor);
+                        fatmes = lstCobMovimentoRecebimentos.Where(x => x.Data >= primeiroDiaMes.Date && x.Data <= ultimoDiaMes.Date && (x.Operacao == "BxTotal" || x.Detalhe == "BxParcial")).ToList().Sum(x => x.Valor);
                         lblFatMes.Text = fatmes.ToString("C");
 
-                        fatmes = lstCobMovimentoRecebimentos.Where(x => x.Data >= primeiroDiaMes.Date && x.Data <= ultimoDiaMes.Date && x.Operacao == "" || x.Detalhe == "").ToList().Sum(x => x.Valor);
+                        fatmes = lstCobMovimentoRecebimentos.Where(x => x.Data >= primeiroDiaMes.Date && x.Data <= ultimoDiaMes.Date && x.Operacao == "" && x.Detalhe == "").ToList().Sum(x => x.Valor);
                         lblSaidaMes.Text = fatmes.ToString("C");
                         ////////////Ano
-                        fatano = lstCobMovimentoRecebimentos.Where(x => x.Data >= primeiroDiaAno.Date && x.Data <= ultimoDiaAno.Date && x.Operacao == "BxTotal" || x.Detalhe == "BxParcial").ToList().Sum(x => x.Valor);
+                        fatano = lstCobMovimentoRecebimentos.Where(x => x.Data >= primeiroDiaAno.Date && x.Data <= ultimoDiaAno.Date && (x.Operacao == "BxTotal" || x.Detalhe == "BxParcial")).ToList().Sum(x => x.Valor);
                         lblFatAno.Text = fatano.ToString("C");
 
-                        fatano = lstCobMovimentoRecebimentos.Where(x => x.Data >= primeiroDiaAno.Date && x.Data <= ultimoDiaAno.Date && x.Operacao == "" || x.Detalhe == "").ToList().Sum(x => x.Valor);
+                        fatano = lstCobMovimentoRecebimentos.Where(x => x.Data >= primeiroDiaAno.Date && x.Data <= ultimoDiaAno.Date && x.Operacao == "" && x.Detalhe == "").ToList().Sum(x => x.Valor);
                         lblSaidaAno.Text = fatano.ToString("C");
                     }
                     if (lstInadiplencia.Count > 0)
