@@ -62,7 +62,7 @@ namespace BrileDex
         {
             string texto = searchcustomer.Text;
 
-            var pesquisa = lslClientes.Where(x => x.Nome.ToLower().Contains(texto.ToLower())
+            var pesquisa = lslClientes.Where(x => x.IDVendedor == _vendedorID).Where(x => x.Nome.ToLower().Contains(texto.ToLower())
                      || x.ID.ToString().ToLower().Contains(texto)
                 || x.Cep.ToLower().Contains(texto.ToLower())
 
@@ -75,7 +75,7 @@ namespace BrileDex
 
         async void ClienteListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-
+            if (e.SelectedItem == null) return;
             await Navigation.PushAsync(new DocumentosPage((Clientes)e.SelectedItem, _vendedorID, vendedorNome));
         }
     }

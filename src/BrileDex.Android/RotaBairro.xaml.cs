@@ -81,7 +81,7 @@ namespace BrileDex
 
         async void ClienteListView_ItemSelected(System.Object sender, SelectedItemChangedEventArgs e)
         {
-
+            if (e.SelectedItem == null) return;
             object Dados = (object)e.SelectedItem;
             var json = JsonConvert.SerializeObject(Dados);
             var clientes = JsonConvert.DeserializeObject<List<Clientes>>(json);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Security.Cryptography;
 using System.Threading.Tasks;
 using BrileDex.Classes;
 using SQLite;
@@ -25,20 +26,27 @@ namespace BrileDex.SqLite
             connection.Insert(model);
         }
 
-        //Guarda o vendedor que entrou, para o próximo início e o login sem internet
+        //Guarda o vendedor que entrou, para o próximo início e o login sem internet; da senha, só o sal e o hash
         public void AtualizarVendedor(LoginVendedor vendedor)
         {
+            vendedor.Senha = HashSenha(vendedor.Senha, RandomNumberGenerator.GetBytes(16));
             connection.DeleteAll<LoginVendedor>();
             connection.Insert(vendedor);
         }
 
         public Task<Response> Logar(string email, string senha)
         {
-            var vendedor = connection.Table<LoginVendedor>().FirstOrDefault(x => x.Nome == email && x.Senha == senha);
-            if (vendedor == null)
+            var vendedor = connection.Table<LoginVendedor>().FirstOrDefault(x => x.Nome == email);
+            if (vendedor == null || vendedor.Senha != HashSenha(senha, Convert.FromBase64String(vendedor.Senha.Split(':')[0])))
                 return Task.FromResult(new Response { IsSuccess = false, Message = "Usuario ou Senha incorretos" });
 
             return Task.FromResult(new Response { IsSuccess = true, NomeVendedor = vendedor.Nome, IDVendedor = vendedor.ID });
+        }
+
+        //"sal:hash" da senha (PBKDF2 com SHA-256)
+        static string HashSenha(string senha, byte[] sal)
+        {
+            return Convert.ToBase64String(sal) + ":" + Convert.ToBase64String(Rfc2898DeriveBytes.Pbkdf2(senha, sal, 100000, HashAlgorithmName.SHA256, 32));
         }
 
         public void AtualizarStatusPedido(int id)

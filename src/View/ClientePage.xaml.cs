@@ -95,6 +95,7 @@ namespace BrileDex
 
         async void clienteListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
+           if (e.SelectedItem == null) return;
            await Navigation.PushAsync(new DocumentosPage((Clientes)e.SelectedItem,_vendedorID,vendedorNome));
         }
     }

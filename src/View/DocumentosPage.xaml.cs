@@ -83,7 +83,7 @@ namespace BrileDex.Page
         {
             documentoListView.ItemsSource = null;
             var texto = searchcustomer.Text ?? "";
-            var pesquisar = lstDocumentos.Where(x => x.Titulo.ToLower().Contains(texto.ToLower()) && x.PessoaID == idPes && x.Cobrado == true).ToList();
+            var pesquisar = lstDocumentos.Where(x => x.Titulo.ToLower().Contains(texto.ToLower()) && x.PessoaID == idPes).ToList();
             documentoListView.ItemsSource = pesquisar;
             Title = Cliente;
         }

@@ -11,7 +11,7 @@ namespace BrileDex.Tests
         {
             using var aparelho = new Aparelho();
             var saida = aparelho.Vendedor("menu", "click Clientes", "type searchcustomer 02000", "type searchcustomer mercado", "select clienteListView 0", "back",
-                "toolbar Rota", "type searchcustomer camp", "select clienteListView 0", "type searchcustomer cen", "select clienteListView 0");
+                "toolbar Rota", "type searchcustomer camp", "select clienteListView 0", "type searchcustomer cen", "select clienteListView 0", "back", "back");
             Assert.Contains("1 row\n  0: Padaria Lua", Aparelho.Tela(saida, "type searchcustomer 02000"));
             Assert.Contains("=== Mercado Sol ===", Aparelho.Tela(saida, "select clienteListView 0", 0));
             Assert.Contains("2 rows\n  0: Campinas\n  1: Santos", Aparelho.Tela(saida, "toolbar Rota"));
@@ -20,6 +20,7 @@ namespace BrileDex.Tests
             var bairro = Aparelho.Tela(saida, "select clienteListView 0");
             Assert.Contains("=== Cadastro de Cliente(1) ===", bairro);
             Assert.Contains("0: Mercado Sol", bairro);
+            Assert.DoesNotContain("[error]", saida);
         }
 
         [Fact] // J10
@@ -38,18 +39,21 @@ namespace BrileDex.Tests
             Assert.Contains("2 rows\n  0: Feijão 1kg", Aparelho.Tela(saida, "select pedidoListView 0"));
             Assert.Contains("1 row\n  0: Feijão 1kg", Aparelho.Tela(saida, "type searchcustomer feij"));
             Assert.Contains("=== Resumo ===", Aparelho.Tela(saida, "toolbar Voltar"));
+            Assert.DoesNotContain("[error]", saida);
         }
 
         [Fact] // J11: os clientes do vendedor vêm da API, sem receber os dados antes
         public void PesquisaDeClientesOnline()
         {
             using var aparelho = new Aparelho();
-            var saida = aparelho.Entrar("bruno@teste", "456", "menu", "click Pesquisa de Clientes", "type searchcustomer lua", "select clienteListView 0");
+            var saida = aparelho.Entrar("bruno@teste", "456", "menu", "click Pesquisa de Clientes", "type searchcustomer lua", "select clienteListView 0", "back", "type searchcustomer estrela");
             var pesquisa = Aparelho.Tela(saida, "click Pesquisa de Clientes");
             Assert.Contains("=== Cadastro de Cliente(2) ===", pesquisa);
             Assert.Contains("0: Mercado Sol", pesquisa);
             Assert.Contains("1: Padaria Lua", pesquisa);
             Assert.Contains("=== Padaria Lua ===", Aparelho.Tela(saida, "select clienteListView 0"));
+            Assert.Contains("0 rows", Aparelho.Tela(saida, "type searchcustomer estrela"));
+            Assert.DoesNotContain("[error]", saida);
         }
 
         [Fact] // J14

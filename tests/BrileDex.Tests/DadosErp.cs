@@ -33,7 +33,7 @@ namespace BrileDex.Tests
                 Condicoes = new[] { new { IDCondicao = 1, Nome = "À vista" }, new { IDCondicao = 2, Nome = "30 dias" } },
                 Documentos = new[]
                 {
-                    Documento(1, 10, "Mercado Sol", "NF-1", 200m, 150.5m, hoje.AddDays(-10)),
+                    Documento(1, 10, "Mercado Sol", "NF-1", 200m, 150.5m, hoje.AddDays(-10), false),
                     Documento(2, 10, "Mercado Sol", "NF-2", 100m, 100m, hoje.AddDays(25)),
                     Documento(3, 20, "Padaria Lua", "NF-3", 80m, 80m, hoje.AddDays(-2)),
                     Documento(4, 30, "Loja Estrela", "NF-4", 40m, 40m, hoje.AddDays(-3)),
@@ -58,6 +58,7 @@ namespace BrileDex.Tests
                 {
                     Item(500, "Arroz 5kg", "UN", 10m, 25.5m, 255m, 2),
                     Item(500, "Feijão 1kg", "KG", 5m, 9m, 45m, 2),
+                    Item(504, "Arroz 5kg", "UN", 2m, 25.5m, 51m, 2),
                     Item(503, "Arroz 5kg", "UN", 6m, 20m, 120m, 1)
                 }
             });
@@ -68,9 +69,9 @@ namespace BrileDex.Tests
             return new { ID = id, IDCliente = idCliente, Nome = nome, Cep = cep, IDVendedor = idVendedor, Endereco = "Rua " + nome, Bairro = bairro, Cidade = cidade, UF = "SP", Telefone = telefone, ValorEmAberto = emAberto };
         }
 
-        static object Documento(int id, int pessoaID, string pessoa, string titulo, decimal total, decimal emAberto, DateTime vencimento)
+        static object Documento(int id, int pessoaID, string pessoa, string titulo, decimal total, decimal emAberto, DateTime vencimento, bool cobrado = true)
         {
-            return new { IDDocumento = id, PessoaID = pessoaID, Pessoa = pessoa, Titulo = titulo, ValorTotal = total, ValorEmAberto = emAberto, Emissao = vencimento.AddDays(-30), Vencimento = vencimento, Cobrado = true };
+            return new { IDDocumento = id, PessoaID = pessoaID, Pessoa = pessoa, Titulo = titulo, ValorTotal = total, ValorEmAberto = emAberto, Emissao = vencimento.AddDays(-30), Vencimento = vencimento, Cobrado = cobrado };
         }
 
         static object Pedido(int id, int pessoaID, string pessoa, DateTime data, int entSai, int gerouFinanceiro, decimal total, string condicao, string tipoNota, string vendedor)

@@ -1,3 +1,5 @@
+using System.IO;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace BrileDex.Tests
@@ -19,7 +21,7 @@ namespace BrileDex.Tests
         {
             using var aparelho = new Aparelho();
             var saida = aparelho.Gestor("tap lblFatMes", "type pesquisarClientes lua", "click Condição", "click Vendedor", "click Tipo", "click atualizar", "back",
-                "tap lblCompDia", "back", "toolbar Filtrar", "type pesquisarClientes fornecedor");
+                "tap lblCompDia", "back", "toolbar Filtrar", "type pesquisarClientes sol", "type pesquisarClientes ");
             var pedidos = Aparelho.Tela(saida, "tap lblFatMes");
             Assert.Contains("2 rows\n  0: Nome : Padaria Lua", pedidos);
             Assert.Contains("1: Nome : Mercado Sol", pedidos);
@@ -29,8 +31,9 @@ namespace BrileDex.Tests
             Assert.Contains("1 row\n  0:  Nome : Venda | R$ 1.499,00", Aparelho.Tela(saida, "click Tipo"));
             Assert.Contains("2 rows\n  0: Nome : Padaria Lua", Aparelho.Tela(saida, "click atualizar"));
             Assert.Contains("1 row\n  0: Nome : Fornecedor X", Aparelho.Tela(saida, "tap lblCompDia"));
-            Assert.Contains("2 rows\n  0:  Nome : À vista | R$ 1.419,00\n  1:  Nome : 30 dias | R$ 1.200,00", Aparelho.Tela(saida, "toolbar Filtrar"));
-            Assert.Contains("1 row\n  0:  Nome : À vista | R$ 120,00", Aparelho.Tela(saida, "type pesquisarClientes fornecedor"));
+            Assert.Contains("2 rows\n  0:  Nome : À vista | R$ 1.299,00\n  1:  Nome : 30 dias | R$ 200,00", Aparelho.Tela(saida, "toolbar Filtrar"));
+            Assert.Contains("1 row\n  0:  Nome : À vista | R$ 300,00", Aparelho.Tela(saida, "type pesquisarClientes sol"));
+            Assert.Contains("2 rows\n  0:  Nome : À vista | R$ 1.299,00\n  1:  Nome : 30 dias | R$ 200,00", Aparelho.Tela(saida, "type pesquisarClientes "));
         }
 
         [Fact] // J15: gráficos de vendas e de estoque, detalhe do estoque
@@ -46,12 +49,12 @@ namespace BrileDex.Tests
             Assert.Contains("[chart GraficoA]\n  30 dias: R$ 200,00\n  À vista: R$ 300,00", Aparelho.Tela(saida, "click Condição"));
             Assert.Contains("[chart GraficoA]\n  15: R$ 300,00\n", Aparelho.Tela(saida, "date startDatePicker 12/06/2025"));
             Assert.Contains("[chart GraficoA]\n  15: R$ 120,00\n", Aparelho.Tela(saida, "toolbar Compras Mês"));
-            Assert.Contains("2 rows\n  0: 15/06/2025 | Arroz 5kg", Aparelho.Tela(saida, "toolbar Estoque Detalhe"));
+            Assert.Contains("2 rows\n  0: 15/06/2025 | Arroz 5kg | UN | Qtd: 12  X  | Preço = R$ 25,50 | TOTAL = R$ 306,00", Aparelho.Tela(saida, "toolbar Estoque Detalhe"));
             Assert.Contains("Sáidas do periodo de 01/06/2025 até 30/06/2025", Aparelho.Tela(saida, "click Saída"));
             Assert.Contains("1 row\n  0: 15/06/2025 | Feijão 1kg | KG | Qtd: 5", Aparelho.Tela(saida, "type pesquisarClientes feij"));
             Assert.Contains("1 row\n  0: Data : 15/06/2025 | Arroz 5kg | UN | Qtd: 6", Aparelho.Tela(saida, "click Entrada", 0));
-            Assert.Contains("[chart GraficoBase]\n  Arroz 5kg: R$ 255,00\n  Feijão 1kg: R$ 45,00", Aparelho.Tela(saida, "toolbar Estoque Gráfico"));
-            Assert.Contains("[chart GraficoBase]\n  Arroz 5kg: 10\n  Feijão 1kg: 5", Aparelho.Tela(saida, "toggle quantidadeSwitch"));
+            Assert.Contains("[chart GraficoBase]\n  Arroz 5kg: R$ 306,00\n  Feijão 1kg: R$ 45,00", Aparelho.Tela(saida, "toolbar Estoque Gráfico"));
+            Assert.Contains("[chart GraficoBase]\n  Arroz 5kg: 12\n  Feijão 1kg: 5", Aparelho.Tela(saida, "toggle quantidadeSwitch"));
             Assert.Contains("[chart GraficoBase]\n  Arroz 5kg: 6\n", Aparelho.Tela(saida, "click Entrada"));
         }
 
@@ -69,6 +72,14 @@ namespace BrileDex.Tests
             Assert.Contains("2 rows", Aparelho.Tela(saida, "tap lblFatAno"));
             Assert.Contains("3 rows", Aparelho.Tela(saida, "tap lblInadiplenciaTotal"));
             Assert.Contains("1 row\n  0: Pessoa : Padaria Lua | Título : NF-3", Aparelho.Tela(saida, "type pesquisarClientes lua"));
+
+            // Recebidos de novo sem movimentos nem documentos, os valores voltam a zero
+            var erp = JObject.Parse(File.ReadAllText(aparelho.Dados));
+            erp["Movimentos"] = erp["Documentos"] = new JArray();
+            File.WriteAllText(aparelho.Dados, erp.ToString());
+            financeiro = Aparelho.Tela(aparelho.Iniciar("type txtSenha 123", "click Entrar", "menu", "click Financeiro", "toolbar Buscar", "date dataPicker 15/06/2025", "click Confirmar", "toolbar Atualizar"), "toolbar Atualizar");
+            Assert.Contains("DIA 15\nR$ 0,00  [tap lblFatDia]\nR$ 0,00\n", financeiro);
+            Assert.Contains("R$ 0,00  [tap lblInadiplenciaTotal]", financeiro);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace BrileDex.Tests
             Assert.Contains("[alert] Sucesso: Configurado!", saida);
             Assert.Contains("=== Resumo ===", Aparelho.Tela(saida, "click Entrar"));
 
-            saida = aparelho.Iniciar("click Entrar");
+            saida = aparelho.Iniciar("type txtSenha 456", "click Entrar");
             Assert.DoesNotContain("txtEnderecoApi", saida);
             Assert.Contains("=== Resumo ===", Aparelho.Tela(saida, "click Entrar"));
             Assert.Equal(aparelho.Endereco, aparelho.Banco().connection.Table<Base>().Single().Endereco);
@@ -28,9 +28,12 @@ namespace BrileDex.Tests
 
             var saida = aparelho.Iniciar("type txtEmail ana@teste", "type txtSenha 123", "click Entrar");
             Assert.Contains("[entry txtEmail] \"Bruno Vendedor\"", saida);
+            Assert.Contains("[entry txtSenha] \"\"", saida);
             Assert.Contains("=== Comercial ===", Aparelho.Tela(saida, "click Entrar"));
             var salvo = aparelho.Banco().connection.Table<LoginVendedor>().Single();
-            Assert.Equal(("Ana Gestora", "123", true), (salvo.Nome, salvo.Senha, salvo.Gestor));
+            Assert.Equal(("Ana Gestora", true), (salvo.Nome, salvo.Gestor));
+            Assert.NotEqual("123", salvo.Senha);
+            Assert.True(aparelho.Banco().Logar("Ana Gestora", "123").Result.IsSuccess);
         }
 
         [Fact] // J2: recusas

@@ -39,7 +39,7 @@ namespace BrileDex.Tests
             var saida = aparelho.Vendedor("toolbar Baixar");
             Assert.Contains("Total Clientes\n3\n", Aparelho.Tela(saida, "toolbar Baixar"));
             var banco = aparelho.Banco().connection;
-            Assert.Equal(new[] { 3, 2, 2, 5, 4, 5, 3 }, new[] { banco.Table<Clientes>().Count(), banco.Table<Produtos>().Count(), banco.Table<Condicoes>().Count(),
+            Assert.Equal(new[] { 3, 2, 2, 5, 4, 5, 4 }, new[] { banco.Table<Clientes>().Count(), banco.Table<Produtos>().Count(), banco.Table<Condicoes>().Count(),
                 banco.Table<Documentos>().Count(), banco.Table<Movimentos>().Count(), banco.Table<PedidoERP>().Count(), banco.Table<PedidoItemERP>().Count() });
         }
 
@@ -95,13 +95,16 @@ namespace BrileDex.Tests
             Pedido(aparelho, 2, "Mercado Sol", 83.7m);
             Pedido(aparelho, 2, "Padaria Lua", 16.3m);
             Pedido(aparelho, 2, "Padaria Lua", 5m, enviado: true);
+            Pedido(aparelho, 1, "Padaria Lua", 7m);
             var saida = aparelho.Vendedor("tap lblTotalPedidos", "type searchcustomer lua", "select pedidoListView 0", "toolbar Excluir", "Sim");
             var lista = Aparelho.Tela(saida, "tap lblTotalPedidos");
             Assert.Contains("2 rows", lista);
             Assert.Contains("R$ 100,00", lista);
+            Assert.Contains("1 row\n  0: 2 | Padaria Lua", Aparelho.Tela(saida, "type searchcustomer lua"));
             Assert.Contains("=== Itens Pedido Número (2) ===", Aparelho.Tela(saida, "select pedidoListView 0"));
             Assert.Contains("[alert] Sucesso: Pedido excluido com sucesso!", saida);
             Assert.Contains("1 row\n  0: 1 | Mercado Sol", Aparelho.Tela(saida, "Sim"));
+            Assert.DoesNotContain("[error]", saida);
             Assert.Empty(aparelho.Banco().connection.Table<PedidoItemMobile>().Where(x => x.IDPedido == 2).ToList());
         }
     }

@@ -53,7 +53,6 @@ namespace BrileDex.Page
                 if (vendedor.Count > 0)
                 {
                     txtEmail.Text = vendedor[0].Nome.ToString();
-                    txtSenha.Text = vendedor[0].Senha.ToString();
                     global.Gestor = bool.Parse(vendedor[0].Gestor.ToString());
                 }
             }

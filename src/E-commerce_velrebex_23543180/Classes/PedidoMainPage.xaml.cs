@@ -67,7 +67,7 @@ namespace BrileDex.Page
             var texto = searchcustomer.Text;
             using (var data = new DataAccess())
             {
-                IEnumerable<PedidoMobile> p = lstPedidoMobileVendas.Where(x => x.IDPedido.ToString().Contains(texto.ToLower()) || x.ClienteNome.ToLower().Contains(texto.ToLower()));
+                IEnumerable<PedidoMobile> p = lstPedidoMobileVendas.Where(x => x.IDvendedor == global.VendedorID && x.Confirmado == false).Where(x => x.IDPedido.ToString().Contains(texto.ToLower()) || x.ClienteNome.ToLower().Contains(texto.ToLower()));
                 this.pedidoListView.ItemsSource = p;
 
             }
@@ -75,6 +75,7 @@ namespace BrileDex.Page
 
         async void pedidoListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
+            if (e.SelectedItem == null) return;
             await Navigation.PushAsync(new PedidoItemMainPage((PedidoMobile)e.SelectedItem));
           
         }

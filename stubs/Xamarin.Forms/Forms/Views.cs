@@ -313,7 +313,8 @@ namespace Xamarin.Forms
             set
             {
                 itemsSource = value;
-                selectedItem = null;
+                // A new source clears the selection, and ItemSelected tells it, as every change of SelectedItem
+                SelectedItem = null;
                 Realize();
             }
         }

@@ -31,8 +31,7 @@ namespace E_CommerceAPP.Classes
                 Orientation = StackOrientation.Horizontal,
                 Children =
                 {
-                labelNomeCondicao,
-                    labelTotalPedido
+                labelNomeCondicao
                 }
             };
             StackLayout layoutTotalPedido = new StackLayout

@@ -72,6 +72,7 @@ namespace BrileDex.Page
 
         private async void pedidoListView_ItemSelected(object sender, Xamarin.Forms.SelectedItemChangedEventArgs e)
         {
+            if (e.SelectedItem == null) return;
             await Navigation.PushAsync(new PedidoItemPage((PedidoERP)e.SelectedItem));
         }
     }

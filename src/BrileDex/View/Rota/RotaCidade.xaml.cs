@@ -72,6 +72,7 @@ namespace BrileDex
         }
         async void clienteListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
+            if (e.SelectedItem == null) return;
             var Dados = e.SelectedItem;
             var json = JsonConvert.SerializeObject(Dados);
             var clientes = JsonConvert.DeserializeObject<List<Clientes>>(json);

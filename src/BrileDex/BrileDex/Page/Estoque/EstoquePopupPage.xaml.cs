@@ -75,10 +75,7 @@ namespace BrileDex.Page
             {
                 ProdutoNome = p.ProdutoNome,
                 Unidade = p.Unidade,
-                Quantidade = p.Quantidade,
-                Desconto = p.Desconto,
                 Valor = p.Valor,
-                Total = p.Total,
                 Data = p.Data,
                 Ent_Sai = p.Ent_Sai,
             }, (Key, g) => new

@@ -58,7 +58,7 @@ namespace BrileDex.Page
         {
             try
             {
-
+                if (e.SelectedItem == null) return;
                 var r = await UserDialogs.Instance.ConfirmAsync("Tem certeza que deseja excluir?", "", "Sim", "Não");
 
 

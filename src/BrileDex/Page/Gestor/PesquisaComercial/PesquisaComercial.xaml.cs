@@ -58,8 +58,8 @@ namespace BrileDex.Page
             {
                 // Retorna a função que inicia a Tela do PopUp.
                 base.OnAppearing();
-                // Executar o SELECT e Alocas os valores retornados na Lista de Pedidos.
-                List<PedidoERP> lstPesquisa = dataAccess.connection.Query<PedidoERP>(" Select Condicao , TotalPedido From PedidoERP ");
+                // Filtrar a Lista de Pedidos recebida pelo período e pela Entrada/Saída.
+                List<PedidoERP> lstPesquisa = lstCobPedidos.Where(x => x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai).ToList();
 
                 // Agrupar as informações conforme o "Condição de Pagamento",
                 var resultado = lstPesquisa.GroupBy(p => new { p.Condicao },
@@ -79,10 +79,10 @@ namespace BrileDex.Page
             // Variável para contar o o texto informado no SearchBar
             var texto = pesquisarClientes.Text;
             //criar uma lista para guardar o endereço dos pedidos buscados no SearchBar.
-            List<PedidoERP> pesquisa = lstCobPedidos.Where(x => x.Pessoa.ToLower().Contains(texto.ToLower())).ToList();
+            List<PedidoERP> pesquisa = lstCobPedidos.Where(x => x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai && x.Pessoa.ToLower().Contains(texto.ToLower())).ToList();
 
-            // Lista retorna o informado no SearchBar.
-            clienteListView.ItemsSource = pesquisa;
+            // Lista retorna o informado no SearchBar, agrupado conforme a "Condição de Pagamento".
+            clienteListView.ItemsSource = pesquisa.GroupBy(p => new { p.Condicao }, (key, g) => new { Condicao = key.Condicao, TotalPedido = g.Sum(x => x.TotalPedido) }).ToList();
 
         }
 

@@ -168,7 +168,6 @@ namespace BrileDex.Page
                         lstInadiplencia = lstDocumentos.Where(x => x.Vencimento.Date < DateTime.Now.Date && x.ValorEmAberto > 0).ToList();
                     }
                     //---------- Valores Dia----------------------------
-                    if (lstCobMovimentoRecebimentos.Count > 0)
                     {
                         fatDia = lstCobMovimentoRecebimentos.Where(x => x.Data == diaCorrente.Date && (x.Operacao == "BxTotal" || x.Detalhe == "BxParcial")).ToList().Sum(x => x.Valor);
 
@@ -189,7 +188,6 @@ namespace BrileDex.Page
                         fatano = lstCobMovimentoRecebimentos.Where(x => x.Data >= primeiroDiaAno.Date && x.Data <= ultimoDiaAno.Date && x.Operacao == "" && x.Detalhe == "").ToList().Sum(x => x.Valor);
                         lblSaidaAno.Text = fatano.ToString("C");
                     }
-                    if (lstInadiplencia.Count > 0)
                     {
                         //--------- Inadiplencia 
                         inadiplencia = lstInadiplencia.ToList().Sum(x => x.ValorEmAberto);
