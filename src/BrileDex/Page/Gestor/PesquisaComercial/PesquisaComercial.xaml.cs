@@ -43,7 +43,7 @@ namespace BrileDex.Page
             Final = dtFinal;
             Ent_Sai = ent_Sai;
 
-            lstCobPedidos = listaNotas;
+            lstCobPedidos = listaNotas.Where(x => x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai).ToList();
         }
 
         private async void OnClose(object sender, EventArgs e)
@@ -58,8 +58,8 @@ namespace BrileDex.Page
             {
                 // Retorna a função que inicia a Tela do PopUp.
                 base.OnAppearing();
-                // Filtrar a Lista de Pedidos recebida pelo período e pela Entrada/Saída.
-                List<PedidoERP> lstPesquisa = lstCobPedidos.Where(x => x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai).ToList();
+                // A Lista de Pedidos recebida, do período e da Entrada/Saída.
+                List<PedidoERP> lstPesquisa = lstCobPedidos;
 
                 // Agrupar as informações conforme o "Condição de Pagamento",
                 var resultado = lstPesquisa.GroupBy(p => new { p.Condicao },
@@ -79,7 +79,7 @@ namespace BrileDex.Page
             // Variável para contar o o texto informado no SearchBar
             var texto = pesquisarClientes.Text;
             //criar uma lista para guardar o endereço dos pedidos buscados no SearchBar.
-            List<PedidoERP> pesquisa = lstCobPedidos.Where(x => x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai && x.Pessoa.ToLower().Contains(texto.ToLower())).ToList();
+            List<PedidoERP> pesquisa = lstCobPedidos.Where(x => x.Pessoa.ToLower().Contains(texto.ToLower())).ToList();
 
             // Lista retorna o informado no SearchBar, agrupado conforme a "Condição de Pagamento".
             clienteListView.ItemsSource = pesquisa.GroupBy(p => new { p.Condicao }, (key, g) => new { Condicao = key.Condicao, TotalPedido = g.Sum(x => x.TotalPedido) }).ToList();
