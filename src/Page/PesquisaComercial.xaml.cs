@@ -14,7 +14,7 @@ namespace BrileDex.Page
     // by visiting https://aka.ms/xamarinforms-previewer
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("View\\Gestor\\PesquisaComercial\\PesquisaComercial.xaml")]
+    [XamlFilePath("Page\\PesquisaComercial.xaml")]
     public partial class PesquisaComercial : Rg.Plugins.Popup.Pages.PopupPage
     {
         // Lista de Pedido buscados no Banco de Dados.
