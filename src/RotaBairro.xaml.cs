@@ -48,8 +48,7 @@ namespace BrileDex
 
                 if (lslClientes.Count > 0)
                 {
-                    List<IGrouping<string, Classes.Clientes>> lstAgrupadoBairro = new List<IGrouping<string, Classes.Clientes>>();
-                    lstAgrupadoBairro = lslClientes.GroupBy(x => x.Bairro).OrderBy(x => x.Key).ToList();
+                    List<IGrouping<string, Classes.Clientes>> lstAgrupadoBairro = lslClientes.GroupBy(x => x.Bairro).OrderBy(x => x.Key).ToList();
 
                     clienteListView.ItemsSource = lstAgrupadoBairro;
                 }
@@ -82,7 +81,7 @@ namespace BrileDex
         async void ClienteListView_ItemSelected(System.Object sender, SelectedItemChangedEventArgs e)
         {
             if (e.SelectedItem == null) return;
-            object Dados = (object)e.SelectedItem;
+            object Dados = e.SelectedItem;
             var json = JsonConvert.SerializeObject(Dados);
             var clientes = JsonConvert.DeserializeObject<List<Clientes>>(json);
             

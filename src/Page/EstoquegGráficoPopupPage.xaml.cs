@@ -40,7 +40,7 @@ namespace BrileDex.Page
 
         async void OnClose(object sender, EventArgs e)
         {
-            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
+            await PopupNavigation.Instance.PopAsync(true);
         }
 
         void OnSwitchToggled(object sender, ToggledEventArgs args)

@@ -41,7 +41,7 @@ namespace BrileDex.Page
                 {
                     if (result[0].Endereco != null)
                     {
-                        txtEnderecoApi.Text = result[0].Endereco.ToString();
+                        txtEnderecoApi.Text = result[0].Endereco;
                         global.EnderecoApi = txtEnderecoApi.Text;
                     }
                     else
@@ -53,7 +53,7 @@ namespace BrileDex.Page
                 if (vendedor.Count > 0)
                 {
                     txtEmail.Text = vendedor[0].Nome.ToString();
-                    global.Gestor = bool.Parse(vendedor[0].Gestor.ToString());
+                    global.Gestor = vendedor[0].Gestor;
                 }
             }
 

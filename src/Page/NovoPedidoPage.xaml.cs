@@ -78,7 +78,7 @@ namespace BrileDex.Page
                     }
 
                     decimal total = decimal.Parse(txtTotal.Text.Replace("R$", ""));
-                    decimal totalprocessado = total -= itemToRemove.Total;
+                    decimal totalprocessado = total - itemToRemove.Total;
 
                     txtTotal.Text = totalprocessado.ToString("C");
                     
@@ -246,8 +246,7 @@ namespace BrileDex.Page
                         var lst = data.connection.Query<PedidoMobile>("Select ID From PedidoMobile order by ID desc");
                         if (lst.Count > 0)
                         {
-                            var id = lst[0].ID;
-                            PedidoID = int.Parse(id.ToString());
+                            PedidoID = lst[0].ID;
 
                         }
 
@@ -317,9 +316,7 @@ namespace BrileDex.Page
             try
             {
 
-                decimal intermediario = quantidade * valor;
-
-                return intermediario;
+                return quantidade * valor;
 
             }
             catch (Exception)
@@ -412,7 +409,6 @@ namespace BrileDex.Page
                 string TOTAL = txtTotal.Text.Replace("R$", "");
                 string Preco = txtPreco.Text.Replace("R$", "");
 
-                int c = int.Parse(txtProdutoID.Text.ToString());
                 int ProdutoID = int.Parse(txtProdutoID.Text.ToString());
                 DataAccess dt = new DataAccess();
                 List<Produtos> produto = dt.connection.Query<Produtos>("Select * From Produtos where ProdutoID = ?", ProdutoID).ToList();
@@ -436,10 +432,9 @@ namespace BrileDex.Page
 
 
                         };
-                        decimal subtotal = SubTotal;
                         decimal total = decimal.Parse(TOTAL);
 
-                        decimal resultado = subtotal + total;
+                        decimal resultado = SubTotal + total;
 
                         txtTotal.Text = resultado.ToString("C");
                         lstPedidoItemMobile.Add(itens);

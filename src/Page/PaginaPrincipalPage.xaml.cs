@@ -269,8 +269,8 @@ namespace BrileDex.Page
 
 								await DisplayAlert("Sucesso", "Pedidos Enviados com Sucesso!!", "ok");
 
-								lblTotalPedidos.Text = $"R$ 0,00";
-								lblQuantidadePedidos.Text = $"0";
+								lblTotalPedidos.Text = "R$ 0,00";
+								lblQuantidadePedidos.Text = "0";
 								
 
 							}
@@ -336,9 +336,7 @@ namespace BrileDex.Page
 
 				List<Clientes> lstClientes1 = dataAccess.connection.Query<Clientes>(query, global.VendedorID).ToList();
 
-				decimal TotalInadiplencia = 0.00M;
-
-				TotalInadiplencia = lstClientes1.Sum(x => x.ValorEmAberto);
+				decimal TotalInadiplencia = lstClientes1.Sum(x => x.ValorEmAberto);
 				lblInadiplencia.Text = TotalInadiplencia.ToString("C");
 
 			}

@@ -42,9 +42,8 @@ namespace BrileDex.Page
                 base.OnAppearing();
                 using (DataAccess dataContext = new DataAccess())
                 {
-                    var PedidosItens = dataContext.connection.Query<PedidoItemERP>("Select * From PedidoItemERP Where PedidoID  = ?" +
+                    lstPedidoItemERP = dataContext.connection.Query<PedidoItemERP>("Select * From PedidoItemERP Where PedidoID  = ?" +
                         " order by ProdutoNome desc", pedidoID).ToList();
-                    lstPedidoItemERP = PedidosItens;
 
                     var pesquisar = lstPedidoItemERP.Where(x => x.PedidoID == pedidoID);
 

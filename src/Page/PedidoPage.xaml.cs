@@ -42,9 +42,8 @@ namespace BrileDex.Page
                 base.OnAppearing();
                 using (DataAccess dataContext = new DataAccess())
                 {
-                    var PedidosItens = dataContext.connection.Query<PedidoERP>("Select * From PedidoERP Where PessoaID  = ?",
+                    lstPedidoERP = dataContext.connection.Query<PedidoERP>("Select * From PedidoERP Where PessoaID  = ?",
                         idPes).ToList();
-                    lstPedidoERP = PedidosItens.ToList();
 
                     var pesquisar = lstPedidoERP.Where(x => x.PessoaID == idPes).OrderBy(x => x.Data).ToList();
 

@@ -58,11 +58,8 @@ namespace BrileDex.Page
             {
                 // Retorna a função que inicia a Tela do PopUp.
                 base.OnAppearing();
-                // A Lista de Pedidos recebida, do período e da Entrada/Saída.
-                List<PedidoERP> lstPesquisa = lstCobPedidos;
-
                 // Agrupar as informações conforme o "Condição de Pagamento",
-                var resultado = lstPesquisa.GroupBy(p => new { p.Condicao },
+                var resultado = lstCobPedidos.GroupBy(p => new { p.Condicao },
                                (key, g) => new { Condicao = key.Condicao, TotalPedido = g.Sum(x => x.TotalPedido) });
 
                 clienteListView.ItemsSource = resultado.ToList();

@@ -66,7 +66,7 @@ namespace BrileDex.Page
                 clienteListView.ItemTemplate = null;
                 clienteListView.RowHeight = 80;
                 clienteListView.ItemTemplate = new DataTemplate(typeof(E_CommerceAPP.Classes.AgrupamentoCondicaoCell));               
-                List<PedidoERP> lstPesquisa = (from p in dataAccess.connection.Query<PedidoERP>(" Select Condicao , TotalPedido, Data,Ent_sai From PedidoERP") select p).ToList<PedidoERP>();
+                List<PedidoERP> lstPesquisa = dataAccess.connection.Query<PedidoERP>(" Select Condicao , TotalPedido, Data,Ent_sai From PedidoERP");
                 List<PedidoERP> lstPesquisaProcessada = lstPesquisa.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai).ToList<PedidoERP>();
                 var resultado = lstPesquisaProcessada.GroupBy(p => new { p.Condicao })
                                        .Select(g => new { Condicao = g.Key.Condicao, TotalPedido = g.Sum(x => x.TotalPedido) });
@@ -86,7 +86,7 @@ namespace BrileDex.Page
                 clienteListView.ItemTemplate = null;
                 clienteListView.RowHeight = 120;
                 clienteListView.ItemTemplate = new DataTemplate(typeof(E_CommerceAPP.Classes.AgrupamentoCondicaoCell));
-                List<PedidoERP> lstPesquisa = (from p in dataAccess.connection.Query<PedidoERP>(" Select TipoNota , TotalPedido, Data,Ent_sai From PedidoERP") select p).ToList<PedidoERP>();
+                List<PedidoERP> lstPesquisa = dataAccess.connection.Query<PedidoERP>(" Select TipoNota , TotalPedido, Data,Ent_sai From PedidoERP");
                 List<PedidoERP> lstPesquisaProcessada = lstPesquisa.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai).ToList<PedidoERP>();
                 var resultado = lstPesquisaProcessada.GroupBy(p => new { p.TipoNota })
                                        .Select(g => new { Condicao = g.Key.TipoNota, TotalPedido = g.Sum(x => x.TotalPedido) });
@@ -106,7 +106,7 @@ namespace BrileDex.Page
                 clienteListView.ItemTemplate = null;
                 clienteListView.RowHeight = 80;
                 clienteListView.ItemTemplate = new DataTemplate(typeof(E_CommerceAPP.Classes.AgrupamentoCondicaoCell));
-                List<PedidoERP> lstPesquisa = (from p in dataAccess.connection.Query<PedidoERP>("Select VendedorNome, TotalPedido, Data,Ent_sai From PedidoERP ") select p).ToList<PedidoERP>();
+                List<PedidoERP> lstPesquisa = dataAccess.connection.Query<PedidoERP>("Select VendedorNome, TotalPedido, Data,Ent_sai From PedidoERP ");
                 List<PedidoERP> lstPesquisaProcessada = lstPesquisa.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai).ToList<PedidoERP>();
                 var resultado = lstPesquisaProcessada.GroupBy(p => new { p.VendedorNome })
                                        .Select(g => new { Condicao = g.Key.VendedorNome, TotalPedido = g.Sum(x => x.TotalPedido) });

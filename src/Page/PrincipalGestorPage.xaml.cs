@@ -185,8 +185,7 @@ namespace BrileDex.Page
 
                 using (var banco = new DataAccess())
                 {
-                    lstPedidoNotas = null;
-                    lstPedidoNotas = dataAccess.connection.Query<PedidoERP>($" Select * From PedidoERP ").ToList();
+                    lstPedidoNotas = dataAccess.connection.Query<PedidoERP>(" Select * From PedidoERP ").ToList();
                 }
 
                 if (lstPedidoNotas.Count > 0)

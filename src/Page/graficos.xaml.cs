@@ -20,7 +20,7 @@ namespace BrileDex.Page
             var columnSeries = new ColumnSeries { StrokeThickness = 2 };
             for (int i = 1; i <= 5; i++)
             {
-                columnSeries.Items.Add(new ColumnItem(i * 1));
+                columnSeries.Items.Add(new ColumnItem(i));
             }
 
            

@@ -149,7 +149,7 @@ namespace BrileDex.View.Graficos
                     var Entry = new Microcharts.Entry(Convert.ToSingle(lstPedidoNotas[i].TotalPedido))
                     {
                         Label = lstPedidoNotas[i].Pessoa,
-                        ValueLabel = Convert.ToDecimal(lstPedidoNotas[i].TotalPedido).ToString("C"),
+                        ValueLabel = lstPedidoNotas[i].TotalPedido.ToString("C"),
                         Color = Color,
                         TextColor = SKColor.Parse("#000000"),
                         
