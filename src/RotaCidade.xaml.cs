@@ -46,8 +46,8 @@ namespace BrileDex
 
                 if (lslClientes.Count > 0)
                 {
-                    var lstAgrupadoBairro = lslClientes.GroupBy(x => x.Cidade).ToList();
-                    this.clienteListView.ItemsSource = lstAgrupadoBairro.OrderBy(x => x.Key);
+                    var lstAgrupadoCidade = lslClientes.GroupBy(x => x.Cidade).ToList();
+                    this.clienteListView.ItemsSource = lstAgrupadoCidade.OrderBy(x => x.Key);
                 }
 
                 this.Title = "Rotas";
@@ -67,8 +67,8 @@ namespace BrileDex
         async void OnTextChanged(object sender, TextChangedEventArgs e)
         {
             var texto = searchcustomer.Text ?? string.Empty;
-            var lstAgrupadoBairro = lslClientes.Where(x => x.Cidade != null && x.Cidade.ToLower().Contains(texto.ToLower())).GroupBy(x => x.Cidade).ToList();
-            this.clienteListView.ItemsSource = lstAgrupadoBairro.OrderBy(x => x.Key);
+            var lstAgrupadoCidade = lslClientes.Where(x => x.Cidade != null && x.Cidade.ToLower().Contains(texto.ToLower())).GroupBy(x => x.Cidade).ToList();
+            this.clienteListView.ItemsSource = lstAgrupadoCidade.OrderBy(x => x.Key);
         }
         async void clienteListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {

@@ -306,7 +306,7 @@ namespace BrileDex.Page
 		{
 			try
 			{
-				decimal TotalCliente = 0.00M;
+				decimal TotalPedidos = 0.00M;
 
 				List<Clientes> lstClientes = dataAccess.connection.Query<Clientes>(" Select * From Clientes ").ToList();
 				List<PedidoMobile> lstPedido = dataAccess.connection.Query<PedidoMobile>(" Select * From PedidoMobile Where IDVendedor = ? and Confirmado = 0", global.VendedorID).ToList();
@@ -314,15 +314,15 @@ namespace BrileDex.Page
 				if (lstPedido.Count>0)
 				{
 					/// CÁLCULOS
-						TotalCliente = lstPedido.Sum(x => x.TotalPedido);
-						lblTotalPedidos.Text = TotalCliente.ToString("C");
+						TotalPedidos = lstPedido.Sum(x => x.TotalPedido);
+						lblTotalPedidos.Text = TotalPedidos.ToString("C");
 						lblQuantidadePedidos.Text = lstPedido.Count().ToString();
                
 				}
 
 				else
 				{
-					lblTotalPedidos.Text = TotalCliente.ToString("C");
+					lblTotalPedidos.Text = TotalPedidos.ToString("C");
 					lblQuantidadePedidos.Text = lstPedido.Count().ToString();
 				}
 
@@ -334,9 +334,9 @@ namespace BrileDex.Page
 
 
 
-				List<Clientes> lstClientes1 = dataAccess.connection.Query<Clientes>(query, global.VendedorID).ToList();
+				List<Clientes> lstClientesVendedor = dataAccess.connection.Query<Clientes>(query, global.VendedorID).ToList();
 
-				decimal TotalInadiplencia = lstClientes1.Sum(x => x.ValorEmAberto);
+				decimal TotalInadiplencia = lstClientesVendedor.Sum(x => x.ValorEmAberto);
 				lblInadiplencia.Text = TotalInadiplencia.ToString("C");
 
 			}

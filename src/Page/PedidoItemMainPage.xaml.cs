@@ -79,8 +79,8 @@ namespace BrileDex.Page
             var texto = searchcustomer.Text;
             using (var data = new DataAccess())
             {
-                List<PedidoItemMobile> p = lstPedidoItemMobile.Where(x => x.ProdutoNome.ToLower().Contains(texto.ToLower()) && x.IDPedido == pedidoID).ToList();
-                this.pedidoItemListView.ItemsSource = p;
+                List<PedidoItemMobile> pesquisa = lstPedidoItemMobile.Where(x => x.ProdutoNome.ToLower().Contains(texto.ToLower()) && x.IDPedido == pedidoID).ToList();
+                this.pedidoItemListView.ItemsSource = pesquisa;
 
             }
         }

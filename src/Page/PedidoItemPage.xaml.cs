@@ -64,10 +64,10 @@ namespace BrileDex.Page
         {
             pedidoItemListView.ItemsSource = null;
             String texto = searchcustomer.Text;
-            List<PedidoItemERP> i = lstPedidoItemERP.Where(x => x.ProdutoNome.ToLower().Contains(texto.ToLower()) &&
+            List<PedidoItemERP> pesquisa = lstPedidoItemERP.Where(x => x.ProdutoNome.ToLower().Contains(texto.ToLower()) &&
   x.PedidoID == pedidoID).ToList();
 
-            pedidoItemListView.ItemsSource = i;
+            pedidoItemListView.ItemsSource = pesquisa;
         }
 
         private void pedidoItemListView_ItemSelected(object sender, Xamarin.Forms.SelectedItemChangedEventArgs e)

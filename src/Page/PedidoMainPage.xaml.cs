@@ -67,8 +67,8 @@ namespace BrileDex.Page
             var texto = searchcustomer.Text;
             using (var data = new DataAccess())
             {
-                IEnumerable<PedidoMobile> p = lstPedidoMobileVendas.Where(x => x.IDvendedor == global.VendedorID && x.Confirmado == false).Where(x => x.IDPedido.ToString().Contains(texto.ToLower()) || x.ClienteNome.ToLower().Contains(texto.ToLower()));
-                this.pedidoListView.ItemsSource = p;
+                IEnumerable<PedidoMobile> pesquisa = lstPedidoMobileVendas.Where(x => x.IDvendedor == global.VendedorID && x.Confirmado == false).Where(x => x.IDPedido.ToString().Contains(texto.ToLower()) || x.ClienteNome.ToLower().Contains(texto.ToLower()));
+                this.pedidoListView.ItemsSource = pesquisa;
 
             }
         }

@@ -64,9 +64,9 @@ namespace BrileDex.Page
         {
             pedidoListView.ItemsSource = null;
             String texto = searchcustomer.Text;
-            List<PedidoERP> i = lstPedidoERP.Where(x => x.PedidoID.ToString().Contains(texto) && x.PessoaID == idPes).ToList();
+            List<PedidoERP> pesquisa = lstPedidoERP.Where(x => x.PedidoID.ToString().Contains(texto) && x.PessoaID == idPes).ToList();
 
-            pedidoListView.ItemsSource = i;
+            pedidoListView.ItemsSource = pesquisa;
         }
 
         private async void pedidoListView_ItemSelected(object sender, Xamarin.Forms.SelectedItemChangedEventArgs e)

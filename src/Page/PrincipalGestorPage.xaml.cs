@@ -70,47 +70,47 @@ namespace BrileDex.Page
 
         private void FormatarEventosClickLabel()
         {
-            var gestureRecognizer = new TapGestureRecognizer();
-            gestureRecognizer.Tapped += (s, e) => {
+            var tapFatDia = new TapGestureRecognizer();
+            tapFatDia.Tapped += (s, e) => {
                 // handle the tap
                 AbriPesquisa(diaCorrente, diaCorrente, 2);
             };
-            lblFatDia.GestureRecognizers.Add(gestureRecognizer);
+            lblFatDia.GestureRecognizers.Add(tapFatDia);
 
-            var gestureRecognizer2 = new TapGestureRecognizer();
-            gestureRecognizer2.Tapped += (s, e) => {
+            var tapFatMes = new TapGestureRecognizer();
+            tapFatMes.Tapped += (s, e) => {
                 // handle the tap
                 AbriPesquisa(primeiroDiaMes, ultimoDiaMes, 2);
             };
-            lblFatMes.GestureRecognizers.Add(gestureRecognizer2);
+            lblFatMes.GestureRecognizers.Add(tapFatMes);
 
-            var gestureRecognizer3 = new TapGestureRecognizer();
-            gestureRecognizer3.Tapped += (s, e) => {
+            var tapFatAno = new TapGestureRecognizer();
+            tapFatAno.Tapped += (s, e) => {
                 // handle the tap
                 AbriPesquisa(primeiroDiaAno, ultimoDiaAno, 2);
             };
-            lblFatAno.GestureRecognizers.Add(gestureRecognizer3);
+            lblFatAno.GestureRecognizers.Add(tapFatAno);
 
-            var gestureRecognizer4 = new TapGestureRecognizer();
-            gestureRecognizer4.Tapped += (s, e) => {
+            var tapCompDia = new TapGestureRecognizer();
+            tapCompDia.Tapped += (s, e) => {
                 // handle the tap
                 AbriPesquisa(diaCorrente, diaCorrente, 1);
             };
-            lblCompDia.GestureRecognizers.Add(gestureRecognizer4);
+            lblCompDia.GestureRecognizers.Add(tapCompDia);
 
-            var gestureRecognizer5 = new TapGestureRecognizer();
-            gestureRecognizer5.Tapped += (s, e) => {
+            var tapCompMes = new TapGestureRecognizer();
+            tapCompMes.Tapped += (s, e) => {
                 // handle the tap
                 AbriPesquisa(primeiroDiaMes, ultimoDiaMes, 1);
             };
-            lblCompMes.GestureRecognizers.Add(gestureRecognizer5);
+            lblCompMes.GestureRecognizers.Add(tapCompMes);
 
-            var gestureRecognizer6 = new TapGestureRecognizer();
-            gestureRecognizer6.Tapped += (s, e) => {
+            var tapCompAno = new TapGestureRecognizer();
+            tapCompAno.Tapped += (s, e) => {
                 // handle the tap
                 AbriPesquisa(primeiroDiaAno, ultimoDiaAno, 1);
             };
-            lblCompAno.GestureRecognizers.Add(gestureRecognizer6);
+            lblCompAno.GestureRecognizers.Add(tapCompAno);
         }
 
 

@@ -44,17 +44,17 @@ namespace BrileDex.View.Graficos
 
             Ent_Sai = ent_Sai;
 
-            naoAcionarOnDateSelected = false;
+            acionarOnDateSelected = false;
             startDatePicker.Date = dtInicial.Date;
             endDatePicker.Date = dtFinal.Date;
 
         }       
 
-        bool naoAcionarOnDateSelected = false;
+        bool acionarOnDateSelected = false;
 
         public async void OnDateSelected(object sender, DateChangedEventArgs args)
         {
-            if (naoAcionarOnDateSelected)
+            if (acionarOnDateSelected)
             {
                 await carregarCharts("");
             }
@@ -126,12 +126,12 @@ namespace BrileDex.View.Graficos
                 else if (Tipo.Contains("Data"))
                     dados = lstNotas.GroupBy(p => new { p.Data.Day }, (key, g) => new { Pessoa = key.Day.ToString(), TotalPedido = g.Sum(x => x.TotalPedido) });
 
-                SKColor Color;
+                SKColor corFundo;
 
                 if (titulo.Contains("Compras"))
-                    Color = SKColor.Parse("#ff3300");
+                    corFundo = SKColor.Parse("#ff3300");
                 else
-                    Color = SKColor.Parse("#006600");
+                    corFundo = SKColor.Parse("#006600");
 
                 var lstPedidoNotas = dados.OrderBy(x => x.TotalPedido).ToList();
 
@@ -146,17 +146,17 @@ namespace BrileDex.View.Graficos
                 for (int i = 0; i < lstPedidoNotas.Count; i++)
                 {
                   
-                    var Entry = new Microcharts.Entry(Convert.ToSingle(lstPedidoNotas[i].TotalPedido))
+                    var ent = new Microcharts.Entry(Convert.ToSingle(lstPedidoNotas[i].TotalPedido))
                     {
                         Label = lstPedidoNotas[i].Pessoa,
                         ValueLabel = lstPedidoNotas[i].TotalPedido.ToString("C"),
-                        Color = Color,
+                        Color = corFundo,
                         TextColor = SKColor.Parse("#000000"),
                         
 
                     };
 
-                    entries.Add(Entry);
+                    entries.Add(ent);
 
                     GraficoA.Chart = new BarChart
                     {
@@ -172,7 +172,7 @@ namespace BrileDex.View.Graficos
                 }
 
 
-                naoAcionarOnDateSelected = true;
+                acionarOnDateSelected = true;
             }
             catch (Exception ex)
             {
