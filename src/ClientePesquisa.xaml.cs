@@ -48,7 +48,7 @@ namespace BrileDex
 
                 clienteListView.ItemsSource = lslClientes.Where(x => x.IDVendedor == _vendedorID).OrderBy(x => x.Nome).ToList();
 
-                this.Title = "Cadastro de Cliente(" + lslClientes.Where(x => x.IDVendedor == _vendedorID).ToList<Clientes>().Count.ToString() + ")";
+                this.Title = "Cadastro de Cliente(" + lslClientes.Where(x => x.IDVendedor == _vendedorID).ToList().Count.ToString() + ")";
             }
             catch(Exception ex)
             {

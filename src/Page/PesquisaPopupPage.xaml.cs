@@ -67,7 +67,7 @@ namespace BrileDex.Page
                 clienteListView.RowHeight = 80;
                 clienteListView.ItemTemplate = new DataTemplate(typeof(E_CommerceAPP.Classes.AgrupamentoCondicaoCell));               
                 List<PedidoERP> lstPesquisa = dataAccess.connection.Query<PedidoERP>(" Select Condicao , TotalPedido, Data,Ent_sai From PedidoERP");
-                List<PedidoERP> lstPesquisaProcessada = lstPesquisa.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai).ToList<PedidoERP>();
+                List<PedidoERP> lstPesquisaProcessada = lstPesquisa.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai).ToList();
                 var resultado = lstPesquisaProcessada.GroupBy(p => new { p.Condicao })
                                        .Select(g => new { Condicao = g.Key.Condicao, TotalPedido = g.Sum(x => x.TotalPedido) });
                 clienteListView.ItemsSource = resultado.OrderByDescending(x => x.TotalPedido).ToList();
@@ -87,7 +87,7 @@ namespace BrileDex.Page
                 clienteListView.RowHeight = 120;
                 clienteListView.ItemTemplate = new DataTemplate(typeof(E_CommerceAPP.Classes.AgrupamentoCondicaoCell));
                 List<PedidoERP> lstPesquisa = dataAccess.connection.Query<PedidoERP>(" Select TipoNota , TotalPedido, Data,Ent_sai From PedidoERP");
-                List<PedidoERP> lstPesquisaProcessada = lstPesquisa.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai).ToList<PedidoERP>();
+                List<PedidoERP> lstPesquisaProcessada = lstPesquisa.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai).ToList();
                 var resultado = lstPesquisaProcessada.GroupBy(p => new { p.TipoNota })
                                        .Select(g => new { Condicao = g.Key.TipoNota, TotalPedido = g.Sum(x => x.TotalPedido) });
                 clienteListView.ItemsSource = resultado.ToList().OrderByDescending(x => x.TotalPedido);
@@ -107,7 +107,7 @@ namespace BrileDex.Page
                 clienteListView.RowHeight = 80;
                 clienteListView.ItemTemplate = new DataTemplate(typeof(E_CommerceAPP.Classes.AgrupamentoCondicaoCell));
                 List<PedidoERP> lstPesquisa = dataAccess.connection.Query<PedidoERP>("Select VendedorNome, TotalPedido, Data,Ent_sai From PedidoERP ");
-                List<PedidoERP> lstPesquisaProcessada = lstPesquisa.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai).ToList<PedidoERP>();
+                List<PedidoERP> lstPesquisaProcessada = lstPesquisa.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai).ToList();
                 var resultado = lstPesquisaProcessada.GroupBy(p => new { p.VendedorNome })
                                        .Select(g => new { Condicao = g.Key.VendedorNome, TotalPedido = g.Sum(x => x.TotalPedido) });
                 clienteListView.ItemsSource = resultado.OrderByDescending(x => x.TotalPedido).ToList();
@@ -137,11 +137,11 @@ namespace BrileDex.Page
                 {
                     if (Ent_Sai == 1)
                     {
-                        clienteListView.ItemsSource = lstCobPedidos.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai).OrderBy(x => x.Data).ToList<PedidoERP>();
+                        clienteListView.ItemsSource = lstCobPedidos.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.Ent_Sai == Ent_Sai).OrderBy(x => x.Data).ToList();
                     }
                     else
                     {
-                        clienteListView.ItemsSource = lstCobPedidos.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.GerouFinanceiro == 1 && x.Ent_Sai == Ent_Sai).OrderBy(x => x.Data).ToList<PedidoERP>();
+                        clienteListView.ItemsSource = lstCobPedidos.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.GerouFinanceiro == 1 && x.Ent_Sai == Ent_Sai).OrderBy(x => x.Data).ToList();
                     }
                 }
 
@@ -162,12 +162,12 @@ namespace BrileDex.Page
                 {
                     if (Ent_Sai == 1)
                     {
-                        clienteListView.ItemsSource = lstCobPedidos.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date).Where(x => x.Ent_Sai == Ent_Sai).Where(x => x.Pessoa.ToLower().Contains(texto.ToLower())).OrderBy(x => x.Data).ToList<PedidoERP>();
+                        clienteListView.ItemsSource = lstCobPedidos.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date).Where(x => x.Ent_Sai == Ent_Sai).Where(x => x.Pessoa.ToLower().Contains(texto.ToLower())).OrderBy(x => x.Data).ToList();
                     }
 
                     else
                     {
-                        clienteListView.ItemsSource = lstCobPedidos.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.GerouFinanceiro == 1 && x.Ent_Sai == Ent_Sai).Where(x => x.Pessoa.ToLower().Contains(texto.ToLower())).OrderBy(x => x.Data).ToList<PedidoERP>();
+                        clienteListView.ItemsSource = lstCobPedidos.Where(x => x.TotalPedido > 0 && x.Data >= Inicial.Date && x.Data <= Final.Date && x.GerouFinanceiro == 1 && x.Ent_Sai == Ent_Sai).Where(x => x.Pessoa.ToLower().Contains(texto.ToLower())).OrderBy(x => x.Data).ToList();
                     }
 
                 }
