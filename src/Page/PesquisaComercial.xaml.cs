@@ -1,5 +1,4 @@
 using BrileDex.Classes;
-using BrileDex.SqLite;
 using E_CommerceAPP.Classes;
 using Rg.Plugins.Popup.Services;
 using System;
@@ -17,12 +16,9 @@ namespace BrileDex.Page
     [XamlFilePath("Page\\PesquisaComercial.xaml")]
     public partial class PesquisaComercial : Rg.Plugins.Popup.Pages.PopupPage
     {
-        // Lista de Pedido buscados no Banco de Dados.
+        // Lista de Pedidos recebida, do período e da Entrada/Saída.
         private List<PedidoERP> lstCobPedidos;
         private List<Agrupamento> lstAgrupamento;
-
-        // Variável para acessar e Retornar os dados dos Pedidos no Banco de Dados SQLite.
-        private DataAccess dataAccess;
 
         // Variáveis para contar a Data Inicial e Final informadas no Gestor Comercial.
         private DateTime Inicial, Final;
@@ -36,8 +32,6 @@ namespace BrileDex.Page
 
             clienteListView.ItemTemplate = new DataTemplate(typeof(AgrupamentoCondicaoCell));
             clienteListView.RowHeight = 70;
-
-            dataAccess = new DataAccess();
 
             Inicial = dtInicial;
             Final = dtFinal;
