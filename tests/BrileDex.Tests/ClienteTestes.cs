@@ -36,7 +36,7 @@ namespace BrileDex.Tests
             Assert.Contains("[phone] dialling 1930000001", saida);
             Assert.Contains("[entry txtClienteNome] \"Mercado Sol\"", Aparelho.Tela(saida, "toolbar Pedidos"));
             Assert.Contains("2 rows", Aparelho.Tela(saida, "click Selecionar Pedidos"));
-            Assert.Contains("2 rows\n  0: Feijão 1kg", Aparelho.Tela(saida, "select pedidoListView 0"));
+            Assert.Contains("2 rows\n  0: Feijão 1kg | KG | 5  X  | R$ 9,50 | R$ 2,50 | = | R$ 45,00", Aparelho.Tela(saida, "select pedidoListView 0"));
             Assert.Contains("1 row\n  0: Feijão 1kg", Aparelho.Tela(saida, "type searchcustomer feij"));
             Assert.Contains("=== Resumo ===", Aparelho.Tela(saida, "toolbar Voltar"));
             Assert.DoesNotContain("[error]", saida);

@@ -57,7 +57,7 @@ namespace BrileDex.Tests
                 PedidoItemERP = new[]
                 {
                     Item(500, "Arroz 5kg", "UN", 10m, 25.5m, 255m, 2),
-                    Item(500, "Feijão 1kg", "KG", 5m, 9m, 45m, 2),
+                    Item(500, "Feijão 1kg", "KG", 5m, 9.5m, 45m, 2, 2.5m),
                     Item(504, "Arroz 5kg", "UN", 2m, 25.5m, 51m, 2),
                     Item(503, "Arroz 5kg", "UN", 6m, 20m, 120m, 1)
                 }
@@ -79,9 +79,9 @@ namespace BrileDex.Tests
             return new { PedidoID = id, PessoaID = pessoaID, Pessoa = pessoa, Data = data, Ent_Sai = entSai, GerouFinanceiro = gerouFinanceiro, TotalPedido = total, Condicao = condicao, TipoNota = tipoNota, VendedorNome = vendedor };
         }
 
-        static object Item(int pedidoID, string produto, string unidade, decimal quantidade, decimal valor, decimal total, int entSai)
+        static object Item(int pedidoID, string produto, string unidade, decimal quantidade, decimal valor, decimal total, int entSai, decimal desconto = 0m)
         {
-            return new { PedidoID = pedidoID, ProdutoNome = produto, Unidade = unidade, Quantidade = quantidade, Desconto = 0m, Valor = valor, Total = total, Data = Dia, Ent_Sai = entSai };
+            return new { PedidoID = pedidoID, ProdutoNome = produto, Unidade = unidade, Quantidade = quantidade, Desconto = desconto, Valor = valor, Total = total, Data = Dia, Ent_Sai = entSai };
         }
     }
 }

@@ -96,6 +96,7 @@ namespace E_CommerceAPP.Classes
                 {
                     lblQuantidadeX,
                     lblValor,
+                    lblDesconto,
                     lblQuantidadeTotal,
                     lblTotal
                 }
