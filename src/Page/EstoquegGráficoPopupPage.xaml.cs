@@ -17,15 +17,12 @@ namespace BrileDex.Page
     public partial class EstoquegGráficoPopupPage : Rg.Plugins.Popup.Pages.PopupPage
     {
         List<PedidoItemERP> lstPedidoItem;
-        DataAccess dataAccess;
         DateTime Inicial;
         DateTime Final;
         int Ent_Sai = 0;
         public EstoquegGráficoPopupPage(DateTime dtInicial, DateTime dtFinal, int ent_Sai)
         {
             InitializeComponent();
-
-            dataAccess = new DataAccess();
 
             Inicial = dtInicial;
             Final = dtFinal;
@@ -71,6 +68,7 @@ namespace BrileDex.Page
         private void BuscarDados(int Ent_Sai, bool Quantidade)
         {
             string sql = " Select * From PedidoItemERP Where Ent_Sai = " + Ent_Sai.ToString();
+            using DataAccess dataAccess = new DataAccess();
             List<PedidoItemERP> lstTrabalhar = dataAccess.connection.Query<PedidoItemERP>(sql).ToList();
 
             if (Inicial == Final)
@@ -117,6 +115,7 @@ namespace BrileDex.Page
             }
 
             List<Entry> grafico = new List<Entry>();
+            GraficoBase.Chart = new BarChart { Entries = grafico };
             if (Quantidade)
             {
                 for (int i = 0; i < lstGraficoTop10.Count; i++)

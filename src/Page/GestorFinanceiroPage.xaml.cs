@@ -107,6 +107,7 @@ namespace BrileDex.Page
             try
             {
                 await PopupNavigation.PushAsync(new PesquisaDataPopup(), true);
+                MessagingCenter.Unsubscribe<Data>(this, "PesquisaDataPopup");
                 MessagingCenter.Subscribe<Data>(this, "PesquisaDataPopup", (value) =>
                 {
 

@@ -127,6 +127,7 @@ namespace BrileDex.Page
 
                 await PopupNavigation.PushAsync(new PesquisaDataPopup());
 
+                MessagingCenter.Unsubscribe<Data>(this, "PesquisaDataPopup");
                 MessagingCenter.Subscribe<Data>(this, "PesquisaDataPopup", (value) =>
                 {
                     dtInicial = value.dtInicial;

@@ -18,8 +18,6 @@ namespace BrileDex.View.Graficos
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChartPageVendas : ContentPage
     {
-        DataAccess dataAccess;
-
         List<PedidoERP> lstNotas;
 
         List<PedidoERP> lstNotasTodas;
@@ -37,8 +35,6 @@ namespace BrileDex.View.Graficos
             lstNotas = listaNotas;
 
             lstNotasTodas = listaNotas;
-
-            dataAccess = new DataAccess();
 
             titulo = Titulo;
 
@@ -87,7 +83,7 @@ namespace BrileDex.View.Graficos
 
         private async void AgrupaCliente(object sender, EventArgs e)
         {
-            await carregarCharts("");
+            await carregarCharts("cliente");
         }
 
         protected override async void OnAppearing()
@@ -102,7 +98,7 @@ namespace BrileDex.View.Graficos
             {
                 if (startDatePicker.Date == endDatePicker.Date)
                 {
-                    lstNotas = lstNotasTodas.Where(x => x.Ent_Sai == Ent_Sai && x.Data >= startDatePicker.Date).ToList();
+                    lstNotas = lstNotasTodas.Where(x => x.Ent_Sai == Ent_Sai && x.Data.Date == startDatePicker.Date).ToList();
                 }
                 else
                 {
@@ -115,7 +111,7 @@ namespace BrileDex.View.Graficos
                 }
 
 
-                var dados = lstNotas.GroupBy(p => new { p.Data.Day }, (key, g) => new { Pessoa = key.Day.ToString(), TotalPedido = g.Sum(x => x.TotalPedido) });
+                var dados = lstNotas.GroupBy(p => new { p.Data.Date }, (key, g) => new { Pessoa = key.Date.ToString("dd/MM"), TotalPedido = g.Sum(x => x.TotalPedido) });
 
                 if (Tipo.Contains("vendedor") && Ent_Sai == 2)
                     dados = lstNotas.GroupBy(p => new { p.VendedorNome }, (key, g) => new { Pessoa = key.VendedorNome, TotalPedido = g.Sum(x => x.TotalPedido) });
@@ -123,8 +119,10 @@ namespace BrileDex.View.Graficos
                     dados = lstNotas.GroupBy(p => new { p.TipoNota }, (key, g) => new { Pessoa = key.TipoNota, TotalPedido = g.Sum(x => x.TotalPedido) });
                 else if (Tipo.Contains("condicao"))
                     dados = lstNotas.GroupBy(p => new { p.Condicao }, (key, g) => new { Pessoa = key.Condicao, TotalPedido = g.Sum(x => x.TotalPedido) });
+                else if (Tipo.Contains("cliente"))
+                    dados = lstNotas.GroupBy(p => new { p.Pessoa }, (key, g) => new { Pessoa = key.Pessoa, TotalPedido = g.Sum(x => x.TotalPedido) });
                 else if (Tipo.Contains("Data"))
-                    dados = lstNotas.GroupBy(p => new { p.Data.Day }, (key, g) => new { Pessoa = key.Day.ToString(), TotalPedido = g.Sum(x => x.TotalPedido) });
+                    dados = lstNotas.OrderBy(p => p.Data).GroupBy(p => new { p.Data.Date }, (key, g) => new { Pessoa = key.Date.ToString("dd/MM"), TotalPedido = g.Sum(x => x.TotalPedido) });
 
                 SKColor corFundo;
 
@@ -136,12 +134,13 @@ namespace BrileDex.View.Graficos
                 var lstPedidoNotas = dados.OrderBy(x => x.TotalPedido).ToList();
 
                 if (Tipo.Contains("Data"))
-                    lstPedidoNotas = dados.OrderBy(x => x.Pessoa).ToList();
+                    lstPedidoNotas = dados.ToList();
 
               
 
 
                 List<Microcharts.Entry> entries = new List<Microcharts.Entry>();
+                GraficoA.Chart = new BarChart { Entries = entries };
 
                 for (int i = 0; i < lstPedidoNotas.Count; i++)
                 {

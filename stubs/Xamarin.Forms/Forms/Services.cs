@@ -10,6 +10,7 @@ namespace Xamarin.Forms
     {
         sealed class Subscription
         {
+            public object Subscriber;
             public string Message;
             public Type SenderType;
             public Action<object> Callback;
@@ -21,7 +22,7 @@ namespace Xamarin.Forms
         public static void Subscribe<TSender>(object subscriber, string message, Action<TSender> callback) where TSender : class
         {
             lock (gate)
-                subscriptions.Add(new Subscription { Message = message, SenderType = typeof(TSender), Callback = sender => callback((TSender)sender) });
+                subscriptions.Add(new Subscription { Subscriber = subscriber, Message = message, SenderType = typeof(TSender), Callback = sender => callback((TSender)sender) });
         }
 
         public static void Send<TSender>(TSender sender, string message) where TSender : class
@@ -31,6 +32,12 @@ namespace Xamarin.Forms
                 targets = subscriptions.Where(s => s.Message == message && s.SenderType == typeof(TSender)).ToList();
             foreach (var subscription in targets)
                 subscription.Callback(sender);
+        }
+
+        public static void Unsubscribe<TSender>(object subscriber, string message) where TSender : class
+        {
+            lock (gate)
+                subscriptions.RemoveAll(s => s.Subscriber == subscriber && s.Message == message && s.SenderType == typeof(TSender));
         }
 
         // A new app process starts with no subscriptions.
