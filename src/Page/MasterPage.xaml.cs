@@ -27,6 +27,7 @@ namespace BrileDex.Page
 
             App.Master = this;
             App.Navigator = Navigator;
+            if (Navigator.CurrentPage != null) return;
 
             if (global.Gestor)
             {

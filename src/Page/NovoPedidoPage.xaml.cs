@@ -109,8 +109,9 @@ namespace BrileDex.Page
                 await PopupNavigation.PushAsync(new SMSPopupPage());
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await DisplayAlert("Erro", " " + ex.Message, "ok");
             }
            
         }
@@ -119,6 +120,7 @@ namespace BrileDex.Page
             try
             {
                 await PopupNavigation.PushAsync(new CondicaoPopupPage());
+                MessagingCenter.Unsubscribe<Condicoes>(this, "CondicaoPopupPage");
                 MessagingCenter.Subscribe<Condicoes>(this, "CondicaoPopupPage", (value) =>
                 {
                     txtCondicaoNome.Text = value.Nome;
@@ -140,6 +142,7 @@ namespace BrileDex.Page
             {
 
                 await PopupNavigation.PushAsync(new ClientePopupPage());
+                MessagingCenter.Unsubscribe<Clientes>(this, "ClientePopupPage");
                 MessagingCenter.Subscribe<Clientes>(this, "ClientePopupPage", (value) =>
                 {
                     txtClienteNome.Text = value.Nome;
@@ -161,6 +164,7 @@ namespace BrileDex.Page
             {
 
                 await PopupNavigation.PushAsync(new ProdutoPopupPage());
+                MessagingCenter.Unsubscribe<Produtos>(this, "ProdutoPopupPage");
                 MessagingCenter.Subscribe<Produtos>(this, "ProdutoPopupPage", (value) =>
                 {
                     txtProdutoNome.Text = value.Nome;
@@ -410,7 +414,7 @@ namespace BrileDex.Page
                 string Preco = txtPreco.Text.Replace("R$", "");
 
                 int ProdutoID = int.Parse(txtProdutoID.Text.ToString());
-                DataAccess dt = new DataAccess();
+                using DataAccess dt = new DataAccess();
                 List<Produtos> produto = dt.connection.Query<Produtos>("Select * From Produtos where ProdutoID = ?", ProdutoID).ToList();
                     if (produto.Count > 0)
                     {

@@ -12,7 +12,6 @@ namespace BrileDex.Page
     public partial class ProdutoPage : ContentPage
     {
         List<Produtos> lstProdutos;
-        DataAccess dataAccess;
 
 
         public ProdutoPage()
@@ -21,7 +20,6 @@ namespace BrileDex.Page
             produtoListView.ItemTemplate = new DataTemplate(typeof(E_CommerceAPP.Classes.ProdutoCell));
             produtoListView.RowHeight = 90;
             produtoListView.ItemSelected += produtoListView_ItemSelected;
-            dataAccess = new DataAccess();
         }
 
         protected override async void OnAppearing()
@@ -31,6 +29,7 @@ namespace BrileDex.Page
                 Title = "Aguarde Listando";
                 base.OnAppearing();
 
+                using DataAccess dataAccess = new DataAccess();
                 lstProdutos = dataAccess.connection.Query<Produtos>(" Select * From Produtos ").ToList();
 
                 if (lstProdutos.Count > 0)

@@ -19,7 +19,6 @@ namespace BrileDex
         public string cidade { get; set; }
         public int _vendedorID;
         public string vendedorNome;
-        private DataAccess dataAccess;
         private List<Clientes> lslClientes;
 
         public ClientePage(string Vendedor,int VendedorID,string Bairro, string Cidade)
@@ -35,7 +34,6 @@ namespace BrileDex
 
             _vendedorID = VendedorID;
             vendedorNome = Vendedor;
-            this.dataAccess = new DataAccess();
             bairro = Bairro;
             cidade = Cidade;
 
@@ -50,10 +48,9 @@ namespace BrileDex
             {
                 await Navigation.PushAsync(new RotaCidade(Services.global.Vendedor, Services.global.VendedorID));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
-               
+                await DisplayAlert("Erro", ex.Message, "ok");
             }
         }
 
@@ -62,6 +59,7 @@ namespace BrileDex
             try
             {
                 base.OnAppearing();
+                using DataAccess dataAccess = new DataAccess();
                 if (bairro == "" && cidade == "")
                     lslClientes = dataAccess.connection.Query<Clientes>("Select * From Clientes order by Nome desc");
                 else

@@ -13,7 +13,6 @@ namespace BrileDex.Page
     public partial class ClientePopupPage : Rg.Plugins.Popup.Pages.PopupPage
     {
         private List<Classes.Clientes> lstClientes;
-        private SqLite.DataAccess dataAccess;
 
         public ClientePopupPage()
         {
@@ -22,7 +21,6 @@ namespace BrileDex.Page
             clienteListView.ItemTemplate = new DataTemplate(typeof(E_CommerceAPP.Classes.ClienteCell));
             clienteListView.RowHeight = 180;
             clienteListView.ItemSelected += clienteListView_ItemSelected;
-            dataAccess = new SqLite.DataAccess();
         }
 
 
@@ -52,6 +50,7 @@ namespace BrileDex.Page
             {
                 Title = "Aguarde Listando";
                 base.OnAppearing();
+                using SqLite.DataAccess dataAccess = new SqLite.DataAccess();
                 lstClientes = dataAccess.connection.Query<Classes.Clientes>(" Select * From Clientes ").ToList();
                 if (lstClientes.Count > 0)
                 {

@@ -13,7 +13,6 @@ namespace BrileDex.Page
     {
 
         private List<Classes.Condicoes> lstCondicao;
-        private SqLite.DataAccess dataAccess;
 
         public CondicaoPopupPage()
         {
@@ -22,7 +21,6 @@ namespace BrileDex.Page
             condicaoListView.ItemTemplate = new DataTemplate(typeof(E_CommerceAPP.Classes.CondicaoCell));
             condicaoListView.RowHeight = 40;
             condicaoListView.ItemSelected += condicaoListView_ItemSelected;
-            dataAccess = new SqLite.DataAccess();
         }
 
 
@@ -52,6 +50,7 @@ namespace BrileDex.Page
             {
                 Title = "Aguarde Listando";
                 base.OnAppearing();
+                using SqLite.DataAccess dataAccess = new SqLite.DataAccess();
                 lstCondicao = dataAccess.connection.Query<Classes.Condicoes>(" Select * From Condicoes ").ToList();
                 if (lstCondicao.Count > 0)
                 {

@@ -17,14 +17,12 @@ namespace BrileDex.Page
     public partial class ProdutoPopupPage : PopupPage
     {
         List<Produtos> lstProdutos;
-        DataAccess dataAccess;
         public ProdutoPopupPage()
         {
             InitializeComponent();
             produtoListView.ItemTemplate = new DataTemplate(typeof(ProdutoCell));
             produtoListView.RowHeight = 90;
             produtoListView.ItemSelected += produtoListView_ItemSelected;
-            dataAccess = new DataAccess();
         }
 
         async void OnClose(object sender, EventArgs e)
@@ -60,6 +58,7 @@ namespace BrileDex.Page
                 base.OnAppearing();
 
                 // faz a consulta dos dados de Produtos
+                using DataAccess dataAccess = new DataAccess();
                 lstProdutos = dataAccess.connection.Query<Produtos>(" Select * From Produtos ").ToList();
 
                 if (lstProdutos.Count > 0)
