@@ -11,7 +11,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using BrileDex.Classes;
-using BrileDex.SqLite;
 
 namespace BrileDex.View.Graficos
 {
